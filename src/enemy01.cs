@@ -844,6 +844,12 @@ public class enemy01 : MonoBehaviour {
 					Physics.IgnoreCollision(characterController.GetComponent<Collider>(), hit.collider);
 	}
 
+	// The spells hit with a plain number: it is the damage of a general hit.
+	public virtual IEnumerator Hit (float damage)
+	{
+		return Hit(new DamageInfo(damage, DamageInfo.ATTACK_TYPE.GENERAL, Vector2.zero));
+	}
+
 	public virtual IEnumerator Hit (DamageInfo damageInfo)
 	{
 		if(state == STATE.DYING || state == STATE.DEAD)

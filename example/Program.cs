@@ -1,0 +1,28 @@
+// The start: `dotnet run --project example [-- [--prefs FILE] [--seed N] [--online]]` opens the
+// menu and reads a player's commands from standard input, one a line, until quit or the end.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string prefs = "PlayerPrefs.txt";
+        int seed = Environment.TickCount;
+        bool online = false;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--prefs" && i + 1 < args.Length) prefs = args[++i];
+            else if (args[i] == "--seed" && i + 1 < args.Length) seed = int.Parse(args[++i]);
+            else if (args[i] == "--online") online = true;
+            else { Console.Error.WriteLine("usage: example [--prefs FILE] [--seed N] [--online]"); return 2; }
+        }
+        Scenes.Start(prefs, seed, online);
+        var commands = new Commands(Console.Out);
+        string line;
+        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+            if (!commands.Execute(line)) break;
+        EngineHost.ApplicationQuit();
+        return 0;
+    }
+}

@@ -1,0 +1,4 @@
+public enum ENEMY_ATTACK_ANIM
+{
+	ATTACK1
+}

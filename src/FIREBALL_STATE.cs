@@ -1,0 +1,6 @@
+public enum FIREBALL_STATE
+{
+	IDLE,
+	RUN,
+	HIT
+}

@@ -1,0 +1,6 @@
+public enum MAGIC_STATE
+{
+	IDLE,
+	RUN,
+	HIT
+}

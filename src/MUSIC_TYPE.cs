@@ -1,0 +1,7 @@
+public enum MUSIC_TYPE
+{
+	DUNGEON,
+	BOSSROOM,
+	VICTORY,
+	DEFEAT
+}

@@ -1,0 +1,5 @@
+public enum PLAYER_TYPE
+{
+	WARRIOR,
+	FEMALE_WARRIOR
+}

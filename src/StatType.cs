@@ -1,0 +1,8 @@
+public enum StatType
+{
+	HEALTH,
+	MANA,
+	DEFENSE,
+	STRENGTH,
+	MAGIC_INT
+}
