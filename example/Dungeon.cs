@@ -259,14 +259,23 @@ public static partial class Scenes
         GameObject stairs = Obj("Stairs", exit, 0, 0, 4);
         stairs.tag = "LogicCollider";
         Sphere(stairs, 2, true, 1);
-        Add<StairsExit>(stairs).door = Clips(Obj("StairsDoor", stairs), ("Open", 1, WrapMode.ClampForever));
+        // The doors' clips raise (Open) or lower (Close) their panel.
+        GameObject stairsDoor = Obj("StairsDoor", stairs);
+        Obj("Panel", stairsDoor);
+        Animation stairsAnimation = Add<Animation>(stairsDoor);
+        AddClip(stairsAnimation, "Open", new AnimationClip(1, "Panel", Vector3.zero, Vector3.up * 3), WrapMode.ClampForever);
+        Add<StairsExit>(stairs).door = stairsAnimation;
 
         GameObject portal = Obj("_portal", exit, 0, 0, -6);
         portal.tag = "LogicCollider";
         Sphere(portal, 1.5f, true, 1);
         Add<ParticleRenderer>(portal);
         Add<LevelInfo>(portal);
-        Add<NextLevel>(portal).door = Clips(portal, ("Open", 1, WrapMode.ClampForever), ("Close", 1, WrapMode.ClampForever));
+        Obj("PortalDoor", portal, 0, 3, 0);
+        Animation portalAnimation = Add<Animation>(portal);
+        AddClip(portalAnimation, "Open", new AnimationClip(1, "PortalDoor", Vector3.zero, Vector3.up * 3), WrapMode.ClampForever);
+        AddClip(portalAnimation, "Close", new AnimationClip(1, "PortalDoor", Vector3.up * 3, Vector3.zero), WrapMode.ClampForever);
+        Add<NextLevel>(portal).door = portalAnimation;
         Add<ObjectRotator>(Obj("PortalRing", portal, 0, 1, 0));
         GameObject glow = Obj("PortalGlow", portal, 0, 2, 0);
         Mesh(glow, Mat("glow"));

@@ -142,6 +142,7 @@ public static partial class Scenes
 
     static void BuildMenuEnd()
     {
+        Obj("MenuFlag");
         GameObject end = Obj("MenuEnd");
         Add<MenuEnd>(end).mySkin = new GUISkin();
         Add<AudioSource>(end).clip = Sound("end music");

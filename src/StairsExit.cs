@@ -40,9 +40,9 @@ public class StairsExit : MonoBehaviour
 			}
 			else
 			{
-				// The count shown is total/2 minus kills. For example, 10 total with 2 killed
-				// shows 3.
-				Globals.ShowOverlayText(string.Format(Localization.Get("STR_KILL_TO_OPEN"), this.enemiesTotal / 2 - this.enemiesKilled));
+				// The count shown is what the door still needs: total/3 minus kills. For example,
+				// 10 total with 2 killed shows 1.
+				Globals.ShowOverlayText(string.Format(Localization.Get("STR_KILL_TO_OPEN"), this.enemiesTotal / 3 - this.enemiesKilled));
 				base.gameObject.SendMessage("SendEventStairs", false, SendMessageOptions.DontRequireReceiver);
 			}
 		}

@@ -21,3 +21,116 @@ public class DungeonTests
         Play.NoErrors();
     }
 }
+
+public class DungeonFlowTests
+{
+    static Globals Globals => Play.Get<Globals>("_Main Camera");
+    static void MovePlayer(Vector3 to) => Play.Find("Player").transform.position = to;
+
+    [Fact]
+    public void FirstGameKeepsTheCharacterPoolsArrowsAndChestsAndStartsPlaying()
+    {
+        Play.Dungeon(prefs: new[] { ("gold", 42) });
+        Play.Run("wait 0.2");
+        Assert.Null(Play.Find("girl_warrior"));
+        Assert.NotNull(Play.Find("warrior_opt"));
+        Assert.Equal(4, global::Globals.arrows.Count(a => a != null && !a.activeSelf));
+        Assert.Equal(9, global::Globals.chests.Length);
+        Assert.Equal(5, Globals.enemiesPool.Count);
+        Assert.False(Globals.store.activeSelf);
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal("00042", Globals.balanceLabel.text);
+        Assert.Equal("000/108", Globals.starsLabel.text);
+        Assert.True(Play.Get<AudioSource>("_Main Camera").isPlaying);
+        Assert.True(Globals.pauseMenuMainMenuButton.activeSelf && !Globals.pauseMenuQuitButton.activeSelf);
+        Assert.Equal(Play.Get<Tutorial>("Tutorial").steps[1], Play.Get<UILabel>("OverlayText").text);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void LaterGamesChooseAnUnlockedDungeonInTheWorldSelectAndStartFromTheStore()
+    {
+        Play.Dungeon(prefs: new[] { ("FirstGame", 1), ("Level2", 1) });
+        Assert.True(Globals.worldSelect.activeSelf);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Empty(Globals.enemiesPool);
+        Play.Run("send Dungeon SelectDungeon 5");
+        Assert.True(Globals.worldSelect.activeSelf);
+        Play.Run("send Dungeon SelectDungeon 2");
+        Assert.False(Globals.worldSelect.activeSelf);
+        Assert.True(Globals.store.activeSelf && Play.Find("ItemsPage") != null);
+        Assert.Equal(5, Globals.enemiesPool.Count);
+        Assert.Equal("ogre_boss(Clone)", Globals.bossPool.name);
+        Assert.True(Play.Find("ExitRoom").GetComponentInChildren<EnemySpawnPoint>().bossAvailable);
+        Assert.Equal(9, global::Globals.chests.Count(c => c != null));
+        Play.Run("send StoreNextButton Send", "wait 1");
+        Assert.Equal(0, Play.Find("PortalDoor").transform.localPosition.y);
+        Assert.Equal(1, Time.timeScale);
+        Assert.False(Globals.store.activeSelf);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void EnteringARoomSpawnsItsEnemiesFromThePools()
+    {
+        Play.Dungeon();
+        EnemySpawnPoint room = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
+        int inRoom = room.enemyQt;
+        Play.Run("stick 0 0.5", "wait 1", "stick 0 0", "wait 3");
+        Assert.True(room.inRange);
+        Assert.Equal(0, room.enemyQt);
+        var spawned = global::Globals.enemies.Where(e => e != null && e.activeSelf).ToList();
+        Assert.Equal(inRoom, spawned.Count);
+        Assert.All(spawned, e => Assert.Equal(room, e.GetComponent<enemy01>().enemySpawnPoint));
+        MovePlayer(EngineHost.Objects.First(o => o.name.StartsWith("10_corridor")).transform.Find("WayPoint").position);
+        Play.Run("wait 0.1");
+        Assert.All(spawned, e => Assert.True(e.GetComponent<enemy01>().goingToWayPoint));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void StairsOpenWithEnoughKillsAndThePortalGivesStarsUnlocksAndShowsVictory()
+    {
+        Play.Dungeon();
+        Play.Run("wait 0.5");
+        int total = global::Globals.levelTotalEnemies;
+        MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, 4));
+        Play.Run("wait 0.1");
+        Assert.Equal(string.Format("Kill {0} more enemies to open the door.", total / 3), Play.Get<UILabel>("OverlayText").text);
+        MovePlayer(Vector3.zero);
+        Play.Run("wait 0.1");
+        global::Globals.levelKills = total / 3;
+        MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, 4));
+        Play.Run("wait 0.1");
+        Play.Run("wait 1");
+        Assert.Equal(3, Play.Find("Panel").transform.localPosition.y);
+        global::Globals.levelKills = total * 40 / 100;
+        MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, -6));
+        Play.Run("wait 0.1");
+        Assert.True(Play.Find("VictoryPanel") != null && Play.Find("Star2") != null && Play.Find("Star3") == null);
+        Assert.Equal((2, 2, 1), (PlayerPrefs.GetInt("Stars0"), PlayerPrefs.GetInt("totalStars"), PlayerPrefs.GetInt("Level1")));
+        Play.Run("send \"_Main Camera\" MainMenu", "wait 0.5");
+        Assert.True(Play.Get<UIButtonState>("02level").isEnabled);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void TheBossRoomPlaysBossMusicAndItsPortalOpensWhenTheBossDies()
+    {
+        Play.Dungeon(prefs: new[] { ("FirstGame", 1), ("Level2", 1) });
+        Play.Run("send Dungeon SelectDungeon 2", "send StoreNextButton Send");
+        MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, 8));
+        Assert.True(Play.Until(() => Globals.bossPool.activeSelf, 3));
+        Assert.Equal("boss music", Play.Get<AudioSource>("_Main Camera").clip.name);
+        Assert.Equal("The boss awaits! Defeat it to open the portal.", Play.Get<UILabel>("OverlayText").text);
+        Assert.Same(Globals.bossPool, Play.Get<PlayerSkills>("Player").boss);
+        Assert.Equal(0, Play.Find("PortalDoor").transform.localPosition.y);
+        Globals.bossPool.SendMessage("Hit", new DamageInfo(1000, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
+        Assert.True(Play.Get<Animation>("_portal").IsPlaying("Open"));
+        Assert.True(global::Globals.bossChest.activeSelf);
+        Assert.True(Play.Until(() => global::Globals.chests.Count(c => c.activeSelf) >= 6, 3));
+        Assert.True(Play.Until(() => !Globals.bossPool.activeSelf, 3));
+        Assert.Null(Play.Get<PlayerSkills>("Player").boss);
+        Play.NoErrors();
+    }
+}
