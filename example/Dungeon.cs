@@ -46,8 +46,8 @@ public static partial class Scenes
         Survival survival = Add<Survival>(arena);
         survival.spawnPoints = new[]
         {
-            Obj("ArenaSpawn1", arena, -8, 0, 8).transform, Obj("ArenaSpawn2", arena, 8, 0, 8).transform,
-            Obj("ArenaSpawn3", arena, -8, 0, -8).transform, Obj("ArenaSpawn4", arena, 8, 0, -8).transform,
+            Obj("ArenaSpawn1", arena, -8, 0.4f, 8).transform, Obj("ArenaSpawn2", arena, 8, 0.4f, 8).transform,
+            Obj("ArenaSpawn3", arena, -8, 0.4f, -8).transform, Obj("ArenaSpawn4", arena, 8, 0.4f, -8).transform,
         };
         Add<Tournament>(Obj("Tournament"));
 

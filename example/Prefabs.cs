@@ -156,8 +156,7 @@ public static partial class Scenes
         return arrow;
     }
 
-    // An enemy: melee enemies swing their weapon from near the body to two units out, reaching
-    // the player in the attack's hit window; archers and dragons shoot from afar.
+    // An enemy: melee enemies swing their weapon at the player; archers and dragons shoot from afar.
     static GameObject Enemy(string name, ENEMY_TYPE type, ENEMY_BEHAVIOUR_TYPE behaviourType, float health, float damage, float armor)
     {
         bool ranged = type != ENEMY_TYPE.SKELETON;
@@ -168,9 +167,11 @@ public static partial class Scenes
         Add<AudioSource>(enemy);
         Animation anim = Clips(enemy, ("idle1", 1, WrapMode.Loop), ("walk", 1, WrapMode.Loop), ("run", 1, WrapMode.Loop),
             ("hit1", 0.5f, WrapMode.Default), ("death1", 1, WrapMode.Default));
+        // A swing brings the weapon forward at 2.4 units a second, so that it reaches a player from
+        // 1 to 1.3 units away in the attack's hit window and misses one the shield pushed back.
         foreach (string swing in new[] { "attack1", "attack2", "attack3" })
             AddClip(anim, swing, ranged ? new AnimationClip(1.5f)
-                : new AnimationClip(1.5f, "Weapon", new Vector3(0, 1, 0.175f), new Vector3(0, 1, 1.925f)), WrapMode.Once);
+                : new AnimationClip(1.5f, "Weapon", new Vector3(0, 0.6f, -0.96f), new Vector3(0, 0.6f, 1.44f)), WrapMode.Once);
 
         EnemyConfig conf = Add<EnemyConfig>(enemy);
         conf.health = health;
@@ -186,7 +187,8 @@ public static partial class Scenes
         behaviour.fleeTimer = 1;
         behaviour.idleTime = 1;
 
-        GameObject weapon = Obj("Weapon", enemy, 0, 1, ranged ? -0.3f : 0.175f);
+        // Enemies stand 0.4 above the ground, so the weapon is at the player's height.
+        GameObject weapon = Obj("Weapon", enemy, 0, 0.6f, -0.96f);
         weapon.tag = "LogicCollider";
         Sphere(weapon, 0.4f, true);
         Add<EnemyWeaponCollision>(weapon).damage = damage;
@@ -206,8 +208,12 @@ public static partial class Scenes
         e.audioDeath = Sound("enemy death");
         e.visionRadius = 12;
         e.attackRotateSpeed = 180;
+        // A spawned enemy faces away from the player and turns to it, so no bearing is left
+        // unturned.
+        e.attackTargetAngleMin = e.attackTargetAngleMax = 181;
         e.launchPoint = new LaunchPoint();
         e.projectileLaunchPoint = Obj("LaunchPoint", enemy, 0, 1.2f, 1).transform;
+        e.attackDistance = 1.3f;
         if (ranged)
         {
             e.attackDistance = 8;

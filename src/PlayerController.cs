@@ -475,6 +475,7 @@ public class PlayerController : MonoBehaviour
     		if (Profile.Charge(cost))
     		{
 	    		ChangeState(STATE.RESPAWN);
+	    		characterController.detectCollisions = true;
 	    		respawnTime = Time.time;
 	   			//block skills for some seconds
 	   			gameObject.SendMessage("BlockSkills", true);

@@ -1,10 +1,31 @@
 // Combat: moving, melee, the shield, enemies, damage, death and revive, pickups.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class CombatTests
 {
     static PlayerController Player => Play.Get<PlayerController>("Player");
+
+    /// <summary>Spawns an enemy of the dungeon's group at a point, as a room's spawn point does.</summary>
+    static enemy01 Spawn(int group, Vector3 at)
+    {
+        EnemySpawnPoint point = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
+        Assert.True(Globals.ActivateEnemy(at, Vector3.one, new List<int> { group }, point));
+        return Globals.enemies.First(e => e != null && e.activeSelf && (e.transform.position - at).magnitude < 1).GetComponent<enemy01>();
+    }
+
+    static List<STATE> Watch(enemy01 enemy, float seconds)
+    {
+        var seen = new List<STATE>();
+        for (float t = 0; t < seconds; t += 1f / 60f)
+        {
+            EngineHost.Frame();
+            if (seen.Count == 0 || seen[seen.Count - 1] != enemy.state) seen.Add(enemy.state);
+        }
+        return seen;
+    }
 
     [Fact]
     public void DamageIsReducedByArmourButNeverBelowTheMinimumAndDeathOpensTheReviveScreen()
@@ -21,6 +42,189 @@ public class CombatTests
         Assert.Equal(STATE.DYING, player.state);
         Assert.True(Play.Until(() => Play.Find("ReviveScreen") != null, 3));
         Assert.Equal(0, Time.timeScale);
+        Play.NoErrors();
+    }
+
+    [Theory]
+    [InlineData(0, ENEMY_BEHAVIOUR_TYPE.NORMAL)]
+    [InlineData(2, ENEMY_BEHAVIOUR_TYPE.OFENSIVE)]
+    [InlineData(4, ENEMY_BEHAVIOUR_TYPE.DEFENSIVE)]
+    public void AnEnemyOfEachBehaviourWalksToThePlayerAndItsBlowLandsInTheAttackWindow(int group, ENEMY_BEHAVIOUR_TYPE behaviour)
+    {
+        Play.Dungeon();
+        enemy01 enemy = Spawn(group, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        Assert.Equal(behaviour, enemy.behaviour.behaviourType);
+        List<STATE> states = Watch(enemy, 5);
+        Assert.Equal(new[] { STATE.SPAWN2, STATE.IDLE, STATE.WALK, STATE.ATTACK_IDLE }, states.Take(4));
+        Assert.True(Player.life.CurrentValue < 100);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void ArchersShootPooledArrowsThatHitThePlayer()
+    {
+        Play.Dungeon(prefs: new[] { ("FirstGame", 1), ("Level12", 1) });
+        Play.Run("send Dungeon SelectDungeon 12", "send StoreNextButton Send");
+        enemy01 archer = Spawn(2, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        Assert.Equal(ENEMY_TYPE.GOBLIN_ARCHER, archer.enemyType);
+        Assert.True(Play.Until(() => Globals.arrows.Any(a => a.activeSelf), 5));
+        Arrow arrow = Globals.arrows.Single(a => a.activeSelf).GetComponent<Arrow>();
+        Assert.True(Play.Until(() => Player.life.CurrentValue == 96, 2));
+        Assert.Equal(FIREBALL_STATE.HIT, arrow.state);
+        float hit = Time.time;
+        Assert.True(Play.Until(() => !arrow.gameObject.activeSelf || arrow.timeStart > hit, 3));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void AnEnemyBlowCountsOnlyInsideTheAttackWindowAndOnceASwing()
+    {
+        Play.Dungeon();
+        enemy01 enemy = Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        EnemyWeaponCollision weapon = enemy.GetComponentInChildren<EnemyWeaponCollision>();
+        Collider body = Play.Get<CharacterController>("Player");
+        Play.Run("wait 0.1");
+        enemy.attackStart = Time.time - 0.2f;
+        weapon.AllowWeaponHit(1);
+        weapon.OnTriggerEnter(body);
+        Assert.Equal(100, Player.life.CurrentValue);
+        enemy.attackStart = Time.time - 0.5f;
+        weapon.OnTriggerEnter(body);
+        weapon.OnTriggerEnter(body);
+        Assert.Equal(94, Player.life.CurrentValue);
+        Play.Run("wait 1.1");
+        weapon.OnTriggerEnter(body);
+        Assert.Equal(94, Player.life.CurrentValue);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void EnemyArmourTakesWeakHitsAndADeathCountsDropsAChestAndFreesTheEnemy()
+    {
+        Play.Dungeon();
+        enemy01 enemy = Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        EnemySpawnPoint room = enemy.enemySpawnPoint;
+        enemy.SendMessage("Hit", new DamageInfo(2, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
+        Assert.Equal(enemy.maxLife, enemy.life);
+        enemy.SendMessage("Hit", new DamageInfo(12, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
+        Assert.Equal(enemy.maxLife - 10, enemy.life, 3);
+        EnemyLifeBar bar = Object.FindObjectsOfType(typeof(EnemyLifeBar)).Cast<EnemyLifeBar>().Single();
+        Assert.True(bar.lifeBar.enabled);
+        Assert.Equal(50 * enemy.life / enemy.maxLife, bar.lifeBar.pixelInset.width, 3);
+        enemy.SendMessage("Hit", new DamageInfo(100, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
+        Assert.Equal(STATE.DYING, enemy.state);
+        Assert.Equal((1, 1, 1, 1), (Globals.levelKills, PlayerPrefs.GetInt("MonsterKillCount"), PlayerPrefs.GetInt("ChallengeCount"), room.killedEnemyQt));
+        Pickup chest = Globals.chests.Single(c => c.activeSelf).GetComponent<Pickup>();
+        Assert.Equal(4, chest.m_amount);
+        Assert.True(Play.Until(() => !enemy.gameObject.activeSelf, 3));
+        Assert.DoesNotContain(enemy.gameObject, Globals.enemies);
+        Assert.Empty(Object.FindObjectsOfType(typeof(EnemyLifeBar)));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void TheStickWalksAndRunsAndTheSwordHitsEachEnemyOnceASwingUntilItDies()
+    {
+        Play.Dungeon();
+        PlayerController player = Player;
+        Play.Run("stick 0 0.5", "wait 0.3");
+        Assert.Equal(STATE.WALK, player.state);
+        Play.Run("stick 0 1", "wait 0.3");
+        Assert.Equal(STATE.RUN, player.state);
+        Play.Run("stick 0 0", "wait 0.3");
+        Assert.Equal(STATE.IDLE, player.state);
+        Assert.Equal(player.transform.position + new Vector3(0, 10, -10), Play.Find("_Main Camera").transform.position);
+
+        enemy01 enemy = Spawn(4, player.transform.position + new Vector3(0, 0, 6));
+        Assert.True(Play.Until(() => enemy.state == STATE.ATTACK_IDLE, 5));
+        player.mana.CurrentValue = 50;
+        Play.Run("send AttackButton OnPress true");
+        Assert.True(Play.Until(() => enemy.life < enemy.maxLife, 1));
+        Play.Run("wait 0.1");
+        Assert.Equal(enemy.maxLife - 12, enemy.life, 3);
+        Assert.True(CameraShake.instance.shakeEnd > Time.time);
+        var swings = new HashSet<int>();
+        Assert.True(Play.Until(() => { swings.Add(player.attackType); return enemy.state == STATE.DYING; }, 4));
+        Play.Run("send AttackButton OnPress false", "wait 1");
+        Assert.Superset(new HashSet<int> { 1, 2, 3 }, swings);
+        Assert.Equal(65, player.mana.CurrentValue);
+        Assert.Equal((1, 1), (Globals.levelKills, Globals.score));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void ARaisedShieldDefendsTheEnemysBlow()
+    {
+        Play.Dungeon();
+        PlayerController player = Player;
+        Play.Run("send DefenceButton OnPress true", "wait 0.1");
+        Assert.Equal(STATE.DEFEND, player.state);
+        Assert.True(player.shieldCollider[0].enabled);
+        enemy01 enemy = Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        Assert.True(Play.Until(() => player.state == STATE.ATTACK_DEFENDED, 6));
+        Assert.Equal("defended", Play.Get<AudioSource>("Player").lastOneShot);
+        Play.Run("wait 1.5");
+        Assert.Equal(100, player.life.CurrentValue);
+        Play.Run("send DefenceButton OnPress false", "wait 0.1");
+        Assert.False(player.shieldCollider[0].enabled);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void ReviveChargesItsCostOrStaysOpenAndDieEndsTheGameInDefeat()
+    {
+        Play.Dungeon(prefs: new[] { ("gem", 3) });
+        PlayerController player = Player;
+        player.ApplyDamage(new DamageInfo(500, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
+        Assert.True(Play.Until(() => Play.Find("ReviveScreen") != null, 3));
+        Play.Run("wait 0.1", "send ReviveScreen ReviveButton", "send ReviveScreen BuyButton");
+        Assert.NotNull(Play.Find("ReviveScreen"));
+        Assert.Equal(3, Profile.gem);
+        Assert.Contains(EngineHost.Log, l => l.Contains("Purchase of gems_pack_1 failed: not paid"));
+        Profile.gem = 10;
+        Play.Run("send ReviveScreen ReviveButton");
+        Assert.Null(Play.Find("ReviveScreen"));
+        Assert.Equal((5, 100f, 1f, STATE.RESPAWN), (Profile.gem, player.life.CurrentValue, Time.timeScale, player.state));
+        Assert.False(Play.Get<SpecialButton>("SpecialButton1").isEnabled);
+        Play.Run("wait 2.2");
+        Assert.Equal(STATE.IDLE, player.state);
+        Assert.True(Play.Get<SpecialButton>("SpecialButton1").isEnabled);
+        EnemySpawnPoint room = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
+        player.transform.position = room.transform.position;
+        Play.Run("wait 0.1");
+        Assert.True(room.inRange);
+
+        player.ApplyDamage(new DamageInfo(500, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
+        Assert.True(Play.Until(() => Play.Find("ReviveScreen") != null, 3));
+        Play.Run("send ReviveScreen DieButton");
+        Assert.NotNull(Play.Find("DefeatPanel"));
+        Assert.Equal("defeat", Play.Get<AudioSource>("_Main Camera").clip.name);
+        Assert.Equal(2, PlayerPrefs.GetInt("lastLevelResult"));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void ChestsPayTheirGoldAndPotionsDroppedToTheFloorHeal()
+    {
+        Play.Dungeon();
+        Transform player = Play.Find("Player").transform;
+        enemy01 enemy = Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        enemy.SendMessage("Hit", new DamageInfo(100, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
+        Rigidbody chest = Globals.chests.Single(c => c.activeSelf).GetComponent<Rigidbody>();
+        Assert.True(Play.Until(() => chest.transform.position.y == 0 && chest.velocity == Vector3.zero, 3));
+        player.position = chest.transform.position;
+        Play.Run("wait 0.1");
+        Assert.False(chest.gameObject.activeSelf);
+        Assert.Equal(4, Profile.gold);
+        Assert.Equal("00004", Play.Get<Globals>("_Main Camera").balanceLabel.text);
+
+        Transform potion = EngineHost.Objects.First(o => o.name.StartsWith("100_")).transform.Find("HealthPotion");
+        Assert.InRange(potion.position.y, 0.75f, 0.8f);
+        Player.ApplyDamage(new DamageInfo(32, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
+        player.position = potion.position;
+        Play.Run("wait 0.1");
+        Assert.Equal(95, Player.life.CurrentValue);
+        Assert.False(potion.gameObject.activeSelf);
         Play.NoErrors();
     }
 }

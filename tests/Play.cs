@@ -45,7 +45,7 @@ public static class Play
 
     public static IEnumerable<string> Errors => EngineHost.Log.Where(line => line.Contains("Error:"));
 
-    public static void NoErrors() => Assert.Empty(Errors);
+    public static void NoErrors() => Assert.False(Errors.Any(), string.Join("\n", Errors));
 
     /// <summary>Runs frames until the condition holds or the time is up.</summary>
     public static bool Until(System.Func<bool> condition, float seconds = 10)

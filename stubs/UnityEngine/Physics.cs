@@ -1,6 +1,8 @@
 // Stand-in for the engine's physics (UnityEngine), kept plain: every collider counts as a sphere,
-// triggers report enter and exit once a fixed step, rigidbodies fall onto the ground plane y = 0,
-// character controllers move where they are told, and rays hit spheres or the ground.
+// triggers report enter and exit once a fixed step between colliders of different objects of which
+// one moves (a rigidbody or a character controller), rigidbodies fall onto the ground plane y = 0,
+// character controllers move where they are told but not into another solid collider, and rays hit
+// spheres or the ground.
 using System;
 using System.Collections.Generic;
 
@@ -74,15 +76,22 @@ namespace UnityEngine
 
         public void Move(Vector3 motion)
         {
-            transform.position += motion;
-            velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
+            bool moved = Step(motion);
+            velocity = moved && Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
         }
 
         public bool SimpleMove(Vector3 speed)
         {
             speed.y = 0;
-            transform.position += speed * Time.deltaTime;
-            velocity = speed;
+            velocity = Step(speed * Time.deltaTime) ? speed : Vector3.zero;
+            return true;
+        }
+
+        // A move that would bring it closer into another solid collider is not made.
+        bool Step(Vector3 motion)
+        {
+            if (detectCollisions && Physics.Blocked(this, motion)) return false;
+            transform.position += motion;
             return true;
         }
     }
@@ -173,6 +182,20 @@ namespace UnityEngine
                 EngineHost.SendTrigger(a.gameObject, "OnTriggerEnter", b);
                 EngineHost.SendTrigger(b.gameObject, "OnTriggerEnter", a);
             }
+        }
+
+        internal static bool Blocked(Collider mover, Vector3 motion)
+        {
+            Vector3 from = mover.WorldCenter, to = from + motion;
+            foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
+            {
+                var c = (Collider)o;
+                if (c == mover || !c.enabled || c.isTrigger || !c.DetectsCollisions || c.transform.root == mover.transform.root || s_Ignored.Contains((mover, c))) continue;
+                float reach = mover.WorldRadius + c.WorldRadius;
+                Vector3 center = c.WorldCenter;
+                if ((to - center).magnitude < reach && (to - center).magnitude < (from - center).magnitude) return true;
+            }
+            return false;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
