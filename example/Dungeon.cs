@@ -328,7 +328,9 @@ public static partial class Scenes
         Add<Magic05>(magic05).sparks = Emitter("Sparks", magic05, "bolt");
         Inactive(magic05);
         GameObject magic05old = Spell("Magic05_old", 1.5f);
-        Add<Magic05_old>(magic05old).sparks = Emitter("Sparks", magic05old);
+        Magic05_old m5old = Add<Magic05_old>(magic05old);
+        m5old.sparks = Emitter("Sparks", magic05old);
+        m5old.totalBolts = 6;
         Inactive(magic05old);
     }
 

@@ -125,11 +125,11 @@ public class EnemySpawnPoint : MonoBehaviour {
 					Globals.ActivateBoss(pos, this);
 				}
 			}
-			// The count drops only when Globals returns an enemy, so a null result retries on the
-			// next pass. The spawn area is the sphere radius scaled by X and Z.
+			// The count drops only when an enemy came, so a failed spawn retries on the next pass.
+			// The spawn area is the sphere radius scaled by X and Z.
 			if (Globals.ActivateEnemy(pos, 
 			                          new Vector3(this.objColliderSphere.radius * this.transform.localScale.x, 1, 
-			            this.objColliderSphere.radius * this.transform.localScale.z), this.enemyType, this) != null) {
+			            this.objColliderSphere.radius * this.transform.localScale.z), this.enemyType, this)) {
 				this.enemyQt--;
 			}
 		}

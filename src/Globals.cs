@@ -221,12 +221,12 @@ public class Globals : MonoBehaviour
     public virtual void ActivateStore(bool flag)
     {
         store.SetActive(flag);
-        // The flag is inverted on purpose. Opening the store resumes and closing it pauses, and
-        // ResumeGame itself deactivates the store again.
+        // Opening the store pauses the game and closing it resumes; ResumeGame also hides the
+        // store.
         if (flag)
-            ResumeGame();
-        else
             PauseGame();
+        else
+            ResumeGame();
     }
 
     public virtual void OnApplicationPause(bool status)
@@ -870,10 +870,9 @@ public class Globals : MonoBehaviour
                 {
                     int rand = UnityEngine.Random.Range(0, enemyType.Count);
                     int t = enemyType[rand];
-                    // The upper bound is exclusive and already lowered by one, so the last prefab
-                    // variant of a pool group is never picked. A group holding a single variant
-                    // gives Range(0,0), which returns 0.
-                    int type = UnityEngine.Random.Range(0, m_instance.enemiesPool[t].Count - 1);
+                    // The upper bound is exclusive, so every prefab variant of the pool group can
+                    // be picked.
+                    int type = UnityEngine.Random.Range(0, m_instance.enemiesPool[t].Count);
                     // Only the first maxTotalEnemiesScreen instances of a pool list are searched.
                     // PreloadEnemies sizes each list by maxTotalEnemies, so maxTotalEnemiesScreen
                     // must not exceed it.

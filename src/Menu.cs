@@ -210,9 +210,7 @@ public class Menu: MonoBehaviour
 		
 		levelsUnlocked= new bool[ Globals.LEVELS_TOTAL ];
 
-		// Stops at LEVELS_TOTAL - 1, so the last entry of levelsUnlocked is never loaded and stays
-		// false.
-		for(int i = 0; i < Globals.LEVELS_TOTAL-1; i++)
+		for(int i = 0; i < Globals.LEVELS_TOTAL; i++)
 		{
 			levelsUnlocked[i] = PlayerPrefs.GetInt(Globals.LEVELS_PREF_NAME + i, 0)!=0;
 

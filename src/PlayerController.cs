@@ -256,11 +256,11 @@ public class PlayerController : MonoBehaviour
     }
     
     /// <summary>
-    /// Selects special 5, not 4. ChangeSpecial below likewise cycles through 1 to 5.
+    /// ChangeSpecial below cycles through 1 to 5.
     /// </summary>
     public virtual void ChangeSpecial4()
     {
-    	special = 5;
+    	special = 4;
     }
     
     public virtual void ChangeSpecial()
@@ -601,9 +601,7 @@ public class PlayerController : MonoBehaviour
     public virtual void SubtractMana(int amount)
     {
         statController.AddStatValue(mana, -amount);
-        // This divides by a fixed 100, unlike the other bar updates, which divide by
-        // CurrentMaxValue.
-        manaBar.sliderValue =  mana.CurrentValue/100;
+        manaBar.sliderValue =  mana.CurrentValue/mana.CurrentMaxValue;
     }
     
 	/// <summary>

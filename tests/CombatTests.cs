@@ -212,6 +212,8 @@ public class CombatTests
         enemy.SendMessage("Hit", new DamageInfo(100, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
         Rigidbody chest = Globals.chests.Single(c => c.activeSelf).GetComponent<Rigidbody>();
         Assert.True(Play.Until(() => chest.transform.position.y == 0 && chest.velocity == Vector3.zero, 3));
+        player.position = chest.transform.position + new Vector3(3, 0, 0);
+        Play.Run("wait 0.1");
         player.position = chest.transform.position;
         Play.Run("wait 0.1");
         Assert.False(chest.gameObject.activeSelf);

@@ -1,4 +1,5 @@
 // Dungeon mode: the game start, choosing a dungeon, the level's layout, room spawns, the level's end.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -131,6 +132,35 @@ public class DungeonFlowTests
         Assert.True(Play.Until(() => global::Globals.chests.Count(c => c.activeSelf) >= 6, 3));
         Assert.True(Play.Until(() => !Globals.bossPool.activeSelf, 3));
         Assert.Null(Play.Get<PlayerSkills>("Player").boss);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void ASpawnThatFailsKeepsTheRoomsEnemyForLater()
+    {
+        Play.Dungeon();
+        EnemySpawnPoint room = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
+        int inRoom = room.enemyQt;
+        global::Globals.paused = true;
+        MovePlayer(room.transform.position);
+        Play.Run("wait 3");
+        Assert.Equal(inRoom, room.enemyQt);
+        global::Globals.paused = false;
+        Play.Run("wait 3");
+        Assert.Equal(0, room.enemyQt);
+        Assert.Equal(inRoom, global::Globals.enemies.Count(e => e != null && e.activeSelf && e.GetComponent<enemy01>().enemySpawnPoint == room));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void EveryPrefabOfAnEnemyGroupSpawns()
+    {
+        Play.Dungeon();
+        EnemySpawnPoint room = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
+        for (int i = 0; i < 4; i++)
+            global::Globals.ActivateEnemy(Scenes.PlayerStart + new Vector3(i, 0, 6), Vector3.one, new List<int> { 1 }, room);
+        var names = global::Globals.enemies.Where(e => e != null && e.activeSelf).Select(e => e.name).Distinct();
+        Assert.Equal(new[] { "skeleton(Clone)", "skeleton_offensive(Clone)" }, names.OrderBy(n => n, System.StringComparer.Ordinal));
         Play.NoErrors();
     }
 }

@@ -10,7 +10,7 @@ public class MenuTests
     [Fact]
     public void MenuOpensWithLabelsUnlockedLevelsLockedSurvivalAndMusic()
     {
-        Play.Start(prefs: new[] { ("Level1", 1), ("totalStars", 1), ("NOTIFICATIONS_ON", 0) });
+        Play.Start(prefs: new[] { ("Level1", 1), ("Level11", 1), ("totalStars", 1), ("NOTIFICATIONS_ON", 0) });
         Play.Run("wait 0.5");
         Assert.Equal("Music On", Menu.musicBtnTxt.text);
         Assert.Equal("Sound On", Menu.sfxBtnTxt.text);
@@ -18,6 +18,7 @@ public class MenuTests
         Assert.Equal("Center on press Off", Menu.controlTxt.text);
         Assert.True(Play.Get<UIButtonState>("02level").isEnabled);
         Assert.False(Play.Get<UIButtonState>("03level").isEnabled);
+        Assert.True(Play.Get<UIButtonState>("012level").isEnabled);
         Assert.False(Menu.survivalButton.isEnabled);
         Assert.Equal("2 more stars to unlock", Menu.survivalLockedLabel.text);
         Assert.True(Play.Get<AudioSource>("Menu").isPlaying);
