@@ -58,7 +58,12 @@ public class Commands
     {
         GameObject target = GameObject.Find(words[1]);
         if (target == null) { output.WriteLine("No active object named " + words[1]); return; }
-        if (words.Count > 3) target.SendMessage(words[2], Argument(words[3]));
+        if (words.Count > 3)
+        {
+            object argument = Argument(words[3]);
+            if (argument == null) { output.WriteLine("No active object named " + words[3].Substring(1)); return; }
+            target.SendMessage(words[2], argument);
+        }
         else target.SendMessage(words[2]);
         EngineHost.Frame();
     }
