@@ -116,7 +116,7 @@ public class Commands
         GameObject go = GameObject.Find(name);
         if (go == null) return "No active object named " + name + "\n";
         var text = new StringBuilder();
-        text.AppendLine(go.name + " tag=" + go.tag + " position=" + go.transform.position);
+        text.AppendLine(go.name + " tag=" + go.tag + " position=" + go.transform.position + " rotation=" + go.transform.eulerAngles);
         foreach (Component c in go.GetComponentsInChildren(typeof(Component)))
         {
             if (c is Transform) continue;
@@ -143,6 +143,7 @@ public class Commands
         switch (value)
         {
             case null: return "null";
+            case Material m: return m.name + " (offset " + m.mainTextureOffset + ")";
             case UnityEngine.Object o: return o ? o.name : "null";
             case string s: return "\"" + s.Replace("\n", "\\n") + "\"";
             case float f: return f.ToString("0.##", CultureInfo.InvariantCulture);

@@ -34,9 +34,12 @@ public class CombatTests
         PlayerController player = Player;
         player.ApplyDamage(new DamageInfo(10, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
         Assert.Equal(92, player.life.CurrentValue, 3);
-        Play.Run("wait 1");
         player.ApplyDamage(new DamageInfo(1, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
         Assert.Equal(91.8f, player.life.CurrentValue, 3);
+        player.ApplyDamage(new DamageInfo(62, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
+        Play.Run("wait 0.6");
+        Assert.Equal(0.318f, Play.Get<UISlider>("PlayerLifeBar").sliderValue, 3);
+        Assert.Equal(1 - 0.318f * 2, Play.Get<UISprite>("DamageScreenEffect").alpha, 3);
         player.ApplyDamage(new DamageInfo(500, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
         Assert.Equal(0, player.life.CurrentValue);
         Assert.Equal(STATE.DYING, player.state);

@@ -90,7 +90,6 @@ namespace UnityEngine
         }
 
         public void Rewind(string animation) { AnimationState s = this[animation]; if (s != null) { s.time = 0; if (s.enabled) Pose(s, 0); } }
-        public void Rewind() { foreach (AnimationState s in states) s.time = 0; }
         public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0; } queued = null; }
         public void Stop(string animation) { AnimationState s = this[animation]; if (s != null) { s.enabled = false; s.time = 0; } }
 

@@ -107,14 +107,10 @@ namespace UnityEngine
         public void ClearParticles() { particleCount = 0; }
     }
 
-    public class ParticleAnimator : Component
-    {
-        public Color[] colorAnimation = new Color[0];
-    }
+    public class ParticleAnimator : Component { }
 
     public class GUITexture : Behaviour
     {
-        public Texture texture;
         public Rect pixelInset;
     }
 

@@ -15,13 +15,12 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float realtimeSinceStartup { get; private set; }
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledDeltaTime = smoothDeltaTime = realtimeSinceStartup = 0;
+            time = deltaTime = unscaledDeltaTime = smoothDeltaTime = 0;
             timeScale = 1; fixedDeltaTime = 0.02f; frameCount = 0;
         }
 
@@ -29,7 +28,6 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            realtimeSinceStartup += dt;
             deltaTime = dt * timeScale;
             smoothDeltaTime = smoothDeltaTime * 0.8f + deltaTime * 0.2f;
             time += deltaTime;
@@ -45,7 +43,6 @@ namespace UnityEngine
         public static void InitState(int seed) { s_Random = new System.Random(seed); }
         public static int Range(int min, int max) => max <= min ? min : s_Random.Next(min, max);
         public static float Range(float min, float max) => min + (float)s_Random.NextDouble() * (max - min);
-        public static float value => (float)s_Random.NextDouble();
     }
 
     public static class Debug
