@@ -155,7 +155,7 @@ public class Commands
                 return "[" + string.Join(", ", items) + "]";
         }
         Type type = value.GetType();
-        if (type.IsClass && type.IsSerializable && depth < 2)
+        if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && depth < 2)
         {
             var fields = new List<string>();
             foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))

@@ -529,7 +529,7 @@ namespace UnityEngine
             for (Type t = source.GetType(); t != null && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.IsLiteral) continue;
                     if (t.Assembly != s_EngineAssembly && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     f.SetValue(target, CopyValue(f.GetValue(source), map));
                 }
@@ -555,7 +555,7 @@ namespace UnityEngine
                 foreach (object item in (IList)value) list.Add(CopyValue(item, map));
                 return list;
             }
-            if (type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type))
+            if (type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type))
             {
                 object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
                 CopyFields(value, copy, map);
