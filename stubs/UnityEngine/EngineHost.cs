@@ -356,7 +356,8 @@ namespace UnityEngine
                 if (mb.m_Started && mb.enabled && Live(mb)) CallLifecycle(mb, message);
         }
 
-        static List<Collider> LiveColliders()
+        /// <summary>The enabled colliders on active objects.</summary>
+        internal static List<Collider> LiveColliders()
         {
             var list = new List<Collider>();
             foreach (GameObject go in s_Objects)

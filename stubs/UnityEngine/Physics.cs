@@ -148,6 +148,8 @@ namespace UnityEngine
             foreach (Rigidbody rb in bodies) rb.Step(dt);
 
             var live = colliders.FindAll(c => c.DetectsCollisions);
+            var liveSet = new HashSet<Collider>(live);
+            var dynamic = new HashSet<Collider>(live.FindAll(c => c.IsDynamic));
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
@@ -155,12 +157,12 @@ namespace UnityEngine
                     Collider a = live[i], b = live[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
                     if (a.transform.root == b.transform.root || s_Ignored.Contains((a, b))) continue;
-                    if (!a.IsDynamic && !b.IsDynamic) continue;
+                    if (!dynamic.Contains(a) && !dynamic.Contains(b)) continue;
                     if ((a.WorldCenter - b.WorldCenter).magnitude <= a.WorldRadius + b.WorldRadius) now.Add((a, b));
                 }
             var exits = new List<(Collider, Collider)>();
             foreach (var pair in s_Touching)
-                if (!now.Contains(pair) && live.Contains(pair.Item1) && live.Contains(pair.Item2)) exits.Add(pair);
+                if (!now.Contains(pair) && liveSet.Contains(pair.Item1) && liveSet.Contains(pair.Item2)) exits.Add(pair);
             var enters = new List<(Collider, Collider)>();
             foreach (var pair in now) if (!s_Touching.Contains(pair)) enters.Add(pair);
             s_Touching.Clear();
@@ -180,10 +182,9 @@ namespace UnityEngine
         internal static bool Blocked(Collider mover, Vector3 motion)
         {
             Vector3 from = mover.WorldCenter, to = from + motion;
-            foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
+            foreach (Collider c in EngineHost.LiveColliders())
             {
-                var c = (Collider)o;
-                if (c == mover || !c.enabled || c.isTrigger || !c.DetectsCollisions || c.transform.root == mover.transform.root || s_Ignored.Contains((mover, c))) continue;
+                if (c == mover || c.isTrigger || !c.DetectsCollisions || c.transform.root == mover.transform.root || s_Ignored.Contains((mover, c))) continue;
                 float reach = mover.WorldRadius + c.WorldRadius;
                 Vector3 center = c.WorldCenter;
                 if ((to - center).magnitude < reach && (to - center).magnitude < (from - center).magnitude) return true;
@@ -195,10 +196,9 @@ namespace UnityEngine
         {
             Vector3 d = direction.normalized;
             if (d.y < 0 && origin.y >= 0 && origin.y / -d.y <= maxDistance) return true;
-            foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
+            foreach (Collider c in EngineHost.LiveColliders())
             {
-                var c = (Collider)o;
-                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 Vector3 toCenter = c.WorldCenter - origin;
                 float r = c.WorldRadius;
                 if (toCenter.magnitude <= r) continue;
@@ -210,6 +210,5 @@ namespace UnityEngine
             }
             return false;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => Raycast(origin, direction, maxDistance, ~0);
     }
 }
