@@ -99,33 +99,32 @@ public class DungeonManager : MonoBehaviour
 		SetDungeon(index);
 		SetEnemiesPrefabs2();
 		globals.InitChests();
-		AnswerPortal();
+		GetLevelCompletionTime();
+		AnswerEnemiesToKill();
 		PlayerPrefs.SetInt("paused", 0);
 		globals.ShowStore();
 	}
 
 	public void GetLevelCompletionTime()
 	{
-		StartCoroutine(AnswerPortalNextFrame());
+		GameObject.Find("_portal").SendMessage("LevelCompletionTimeReceiver", dungeons[currentDungeon].completionTime);
 	}
 
 	public void GetLevelEnemiesToKill()
 	{
-		StartCoroutine(AnswerPortalNextFrame());
+		StartCoroutine(AnswerEnemiesToKillNextFrame());
 	}
 
-	// The rooms count their enemies in their Start, so the portal is answered once they have.
-	IEnumerator AnswerPortalNextFrame()
+	// The rooms count their enemies in their Start, so the kill target is answered once they have.
+	IEnumerator AnswerEnemiesToKillNextFrame()
 	{
 		yield return null;
-		AnswerPortal();
+		AnswerEnemiesToKill();
 	}
 
-	void AnswerPortal()
+	void AnswerEnemiesToKill()
 	{
-		GameObject portal = GameObject.Find("_portal");
-		portal.SendMessage("LevelCompletionTimeReceiver", dungeons[currentDungeon].completionTime);
-		portal.SendMessage("LevelEnemiesToKillReceiver", dungeons[currentDungeon].killPercent);
+		GameObject.Find("_portal").SendMessage("LevelEnemiesToKillReceiver", dungeons[currentDungeon].killPercent);
 	}
 
 	/// <summary>
