@@ -8,14 +8,6 @@ public class CombatTests
 {
     static PlayerController Player => Play.Get<PlayerController>("Player");
 
-    /// <summary>Spawns an enemy of the dungeon's group at a point, as a room's spawn point does.</summary>
-    static enemy01 Spawn(int group, Vector3 at)
-    {
-        EnemySpawnPoint point = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
-        Assert.True(Globals.ActivateEnemy(at, Vector3.one, new List<int> { group }, point));
-        return Globals.enemies.First(e => e != null && e.activeSelf && (e.transform.position - at).magnitude < 1).GetComponent<enemy01>();
-    }
-
     static List<STATE> Watch(enemy01 enemy, float seconds)
     {
         var seen = new List<STATE>();
@@ -55,7 +47,7 @@ public class CombatTests
     public void AnEnemyOfEachBehaviourWalksToThePlayerAndItsBlowLandsInTheAttackWindow(int group, ENEMY_BEHAVIOUR_TYPE behaviour)
     {
         Play.Dungeon();
-        enemy01 enemy = Spawn(group, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        enemy01 enemy = Play.Spawn(group, Scenes.PlayerStart + new Vector3(0, 0, 6));
         Assert.Equal(behaviour, enemy.behaviour.behaviourType);
         List<STATE> states = Watch(enemy, 5);
         Assert.Equal(new[] { STATE.SPAWN2, STATE.IDLE, STATE.WALK, STATE.ATTACK_IDLE }, states.Take(4));
@@ -68,7 +60,7 @@ public class CombatTests
     {
         Play.Dungeon(prefs: new[] { ("FirstGame", 1), ("Level12", 1) });
         Play.Run("send Dungeon SelectDungeon 12", "send StoreNextButton Send");
-        enemy01 archer = Spawn(2, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        enemy01 archer = Play.Spawn(2, Scenes.PlayerStart + new Vector3(0, 0, 6));
         Assert.Equal(ENEMY_TYPE.GOBLIN_ARCHER, archer.enemyType);
         Assert.True(Play.Until(() => Globals.arrows.Any(a => a.activeSelf), 5));
         Arrow arrow = Globals.arrows.Single(a => a.activeSelf).GetComponent<Arrow>();
@@ -83,7 +75,7 @@ public class CombatTests
     public void AnEnemyBlowCountsOnlyInsideTheAttackWindowAndOnceASwing()
     {
         Play.Dungeon();
-        enemy01 enemy = Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        enemy01 enemy = Play.Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
         EnemyWeaponCollision weapon = enemy.GetComponentInChildren<EnemyWeaponCollision>();
         Collider body = Play.Get<CharacterController>("Player");
         Play.Run("wait 0.1");
@@ -105,7 +97,7 @@ public class CombatTests
     public void EnemyArmourTakesWeakHitsAndADeathCountsDropsAChestAndFreesTheEnemy()
     {
         Play.Dungeon();
-        enemy01 enemy = Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        enemy01 enemy = Play.Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
         EnemySpawnPoint room = enemy.enemySpawnPoint;
         enemy.SendMessage("Hit", new DamageInfo(2, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
         Assert.Equal(enemy.maxLife, enemy.life);
@@ -138,7 +130,7 @@ public class CombatTests
         Assert.Equal(STATE.IDLE, player.state);
         Assert.Equal(player.transform.position + new Vector3(0, 10, -10), Play.Find("_Main Camera").transform.position);
 
-        enemy01 enemy = Spawn(4, player.transform.position + new Vector3(0, 0, 6));
+        enemy01 enemy = Play.Spawn(4, player.transform.position + new Vector3(0, 0, 6));
         Assert.True(Play.Until(() => enemy.state == STATE.ATTACK_IDLE, 5));
         player.mana.CurrentValue = 50;
         Play.Run("send AttackButton OnPress true");
@@ -163,7 +155,7 @@ public class CombatTests
         Play.Run("send DefenceButton OnPress true", "wait 0.1");
         Assert.Equal(STATE.DEFEND, player.state);
         Assert.True(player.shieldCollider[0].enabled);
-        enemy01 enemy = Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        enemy01 enemy = Play.Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
         Assert.True(Play.Until(() => player.state == STATE.ATTACK_DEFENDED, 6));
         Assert.Equal("defended", Play.Get<AudioSource>("Player").lastOneShot);
         Play.Run("wait 1.5");
@@ -192,7 +184,7 @@ public class CombatTests
         Play.Run("wait 2.2");
         Assert.Equal(STATE.IDLE, player.state);
         Assert.True(Play.Get<SpecialButton>("SpecialButton1").isEnabled);
-        EnemySpawnPoint room = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
+        EnemySpawnPoint room = Play.FirstRoom.GetComponentInChildren<EnemySpawnPoint>();
         player.transform.position = room.transform.position;
         Play.Run("wait 0.1");
         Assert.True(room.inRange);
@@ -211,7 +203,7 @@ public class CombatTests
     {
         Play.Dungeon();
         Transform player = Play.Find("Player").transform;
-        enemy01 enemy = Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        enemy01 enemy = Play.Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
         enemy.SendMessage("Hit", new DamageInfo(100, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
         Rigidbody chest = Globals.chests.Single(c => c.activeSelf).GetComponent<Rigidbody>();
         Assert.True(Play.Until(() => chest.transform.position.y == 0 && chest.velocity == Vector3.zero, 3));
@@ -223,7 +215,7 @@ public class CombatTests
         Assert.Equal(4, Profile.gold);
         Assert.Equal("00004", Play.Get<Globals>("_Main Camera").balanceLabel.text);
 
-        Transform potion = EngineHost.Objects.First(o => o.name.StartsWith("100_")).transform.Find("HealthPotion");
+        Transform potion = Play.FirstRoom.transform.Find("HealthPotion");
         Assert.InRange(potion.position.y, 0.75f, 0.8f);
         Player.ApplyDamage(new DamageInfo(32, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
         player.position = potion.position;

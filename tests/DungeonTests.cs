@@ -1,5 +1,4 @@
 // Dungeon mode: the game start, choosing a dungeon, the level's layout, room spawns, the level's end.
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -75,7 +74,7 @@ public class DungeonFlowTests
     public void EnteringARoomSpawnsItsEnemiesFromThePools()
     {
         Play.Dungeon();
-        EnemySpawnPoint room = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
+        EnemySpawnPoint room = Play.FirstRoom.GetComponentInChildren<EnemySpawnPoint>();
         int inRoom = room.enemyQt;
         Play.Run("stick 0 0.5", "wait 1", "stick 0 0", "wait 3");
         Assert.True(room.inRange);
@@ -139,7 +138,7 @@ public class DungeonFlowTests
     public void ASpawnThatFailsKeepsTheRoomsEnemyForLater()
     {
         Play.Dungeon();
-        EnemySpawnPoint room = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
+        EnemySpawnPoint room = Play.FirstRoom.GetComponentInChildren<EnemySpawnPoint>();
         int inRoom = room.enemyQt;
         global::Globals.paused = true;
         MovePlayer(room.transform.position);
@@ -156,9 +155,8 @@ public class DungeonFlowTests
     public void EveryPrefabOfAnEnemyGroupSpawns()
     {
         Play.Dungeon();
-        EnemySpawnPoint room = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
         for (int i = 0; i < 4; i++)
-            global::Globals.ActivateEnemy(Scenes.PlayerStart + new Vector3(i, 0, 6), Vector3.one, new List<int> { 1 }, room);
+            Play.Spawn(1, Scenes.PlayerStart + new Vector3(i, 0, 6));
         var names = global::Globals.enemies.Where(e => e != null && e.activeSelf).Select(e => e.name).Distinct();
         Assert.Equal(new[] { "skeleton(Clone)", "skeleton_offensive(Clone)" }, names.OrderBy(n => n, System.StringComparer.Ordinal));
         Play.NoErrors();

@@ -159,7 +159,7 @@ public class EconomyTests
         global::Globals.RemoveOverlayText();
         Assert.Equal(0, overlay.color.a);
 
-        Transform pillar = EngineHost.Objects.First(o => o.name.StartsWith("100_")).transform.Find("Pillar");
+        Transform pillar = Play.FirstRoom.transform.Find("Pillar");
         Renderer top = pillar.Find("PillarTop").GetComponent<Renderer>();
         player.position = pillar.position;
         Play.Run("wait 0.1");

@@ -40,6 +40,16 @@ public static class Play
         foreach (string line in lines) commands.Execute(line);
     }
 
+    /// <summary>The first room GenerateLevel laid out, at the world's origin.</summary>
+    public static GameObject FirstRoom => EngineHost.Objects.First(o => o.name.StartsWith("100_"));
+
+    /// <summary>Spawns an enemy of the dungeon's group at a point, as a room's spawn point does.</summary>
+    public static enemy01 Spawn(int group, Vector3 at)
+    {
+        Assert.True(Globals.ActivateEnemy(at, Vector3.one, new List<int> { group }, FirstRoom.GetComponentInChildren<EnemySpawnPoint>()));
+        return Globals.enemies.First(e => e != null && e.activeSelf && (e.transform.position - at).magnitude < 1).GetComponent<enemy01>();
+    }
+
     public static GameObject Find(string name) => GameObject.Find(name);
     public static T Get<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 

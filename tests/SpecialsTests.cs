@@ -8,13 +8,8 @@ public class SpecialsTests
 {
     static PlayerController Player => Play.Get<PlayerController>("Player");
 
-    static List<enemy01> SpawnTwo()
-    {
-        EnemySpawnPoint point = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
-        foreach (Vector3 offset in new[] { new Vector3(0, 0, 3), new Vector3(2, 0, 1.6f) })
-            Globals.ActivateEnemy(Scenes.PlayerStart + offset, Vector3.one, new List<int> { 3 }, point);
-        return Globals.enemies.Where(e => e != null && e.activeSelf).Select(e => e.GetComponent<enemy01>()).ToList();
-    }
+    static List<enemy01> SpawnTwo() =>
+        new List<enemy01> { Play.Spawn(3, Scenes.PlayerStart + new Vector3(0, 0, 3)), Play.Spawn(3, Scenes.PlayerStart + new Vector3(2, 0, 1.6f)) };
 
     [Theory]
     [InlineData(1, 10)]
@@ -85,9 +80,7 @@ public class SpecialsTests
         Transform player = Play.Find("Player").transform;
         void Cast(System.Func<bool> init, float reach, float lasts)
         {
-            EnemySpawnPoint point = EngineHost.Objects.First(o => o.name.StartsWith("100_")).GetComponentInChildren<EnemySpawnPoint>();
-            Globals.ActivateEnemy(player.position + new Vector3(0, 0, reach), Vector3.one, new List<int> { 3 }, point);
-            enemy01 enemy = Globals.enemies.Last(e => e != null && e.activeSelf).GetComponent<enemy01>();
+            enemy01 enemy = Play.Spawn(3, player.position + new Vector3(0, 0, reach));
             Play.Run("wait 0.1");
             Assert.True(init());
             Assert.True(Play.Until(() => enemy.state == STATE.DYING, lasts));
