@@ -259,9 +259,11 @@ public static partial class Scenes
         GameObject stairs = Obj("Stairs", exit, 0, 0, 4);
         stairs.tag = "LogicCollider";
         Sphere(stairs, 2, true, 1);
-        // The doors' clips raise (Open) or lower (Close) their panel.
+        // The doors' clips raise (Open) or lower (Close) their panel. A panel is solid: closed, it
+        // stops the player (inside the stairs' trigger, short of the portal's); raised, it is over
+        // the player's head.
         GameObject stairsDoor = Obj("StairsDoor", stairs);
-        Obj("Panel", stairsDoor);
+        Sphere(Obj("Panel", stairsDoor), 1.5f, false, 1);
         Animation stairsAnimation = Add<Animation>(stairsDoor);
         AddClip(stairsAnimation, "Open", new AnimationClip(1, "Panel", Vector3.zero, Vector3.up * 3), WrapMode.ClampForever);
         Add<StairsExit>(stairs).door = stairsAnimation;
@@ -271,7 +273,7 @@ public static partial class Scenes
         Sphere(portal, 1.5f, true, 1);
         Add<ParticleRenderer>(portal);
         Add<LevelInfo>(portal);
-        Obj("PortalDoor", portal, 0, 3, 0);
+        Sphere(Obj("PortalDoor", portal, 0, 3, 0), 2, false, 1);
         Animation portalAnimation = Add<Animation>(portal);
         AddClip(portalAnimation, "Open", new AnimationClip(1, "PortalDoor", Vector3.zero, Vector3.up * 3), WrapMode.ClampForever);
         AddClip(portalAnimation, "Close", new AnimationClip(1, "PortalDoor", Vector3.up * 3, Vector3.zero), WrapMode.ClampForever);

@@ -97,6 +97,10 @@ public class DungeonManager : MonoBehaviour
 		if (index < 0 || index >= dungeons.Count || (index > 0 && PlayerPrefs.GetInt(Globals.LEVELS_PREF_NAME + index, 0) == 0))
 			return;
 		SetDungeon(index);
+		// Each choice starts from the exit room as the scene holds it: no boss, its portal open.
+		foreach (EnemySpawnPoint point in exitRoom.GetComponentsInChildren(typeof(EnemySpawnPoint)))
+			point.bossAvailable = false;
+		exitRoom.BroadcastMessage("SetPortalOpen");
 		SetEnemiesPrefabs2();
 		globals.InitChests();
 		GetLevelCompletionTime();

@@ -88,26 +88,37 @@ public class DungeonFlowTests
         Play.NoErrors();
     }
 
+    // Kills enemies through their own death: those about first, then ones spawned as a room does.
+    static void KillUntil(int kills)
+    {
+        var blow = new DamageInfo(1000, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero);
+        foreach (GameObject enemy in global::Globals.enemies.Where(e => e != null && e.activeSelf).ToList())
+            enemy.SendMessage("Hit", blow);
+        for (int i = 0; global::Globals.levelKills < kills; i++)
+        {
+            if (i > 0 && i % 10 == 0) Play.Run("wait 2.5");
+            Play.Spawn(i % 4 + 1, new Vector3(i % 10 * 2 - 9, 0, 0)).SendMessage("Hit", blow);
+        }
+    }
+
+    static float PlayerZ => Play.Find("Player").transform.position.z;
+
     [Fact]
-    public void StairsOpenWithEnoughKillsAndThePortalGivesStarsUnlocksAndShowsVictory()
+    public void TheClosedStairsDoorStopsThePlayerUntilEnoughKillsAndThePortalGivesStarsUnlocksAndShowsVictory()
     {
         Play.Dungeon();
         Play.Run("wait 0.5");
         int total = global::Globals.levelTotalEnemies;
-        MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, 4));
-        Play.Run("wait 0.1");
+        float door = Scenes.ExitRoomPosition.z + 4;
+        MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, 12));
+        Play.Run("stick 0 -1", "wait 1.5");
+        Assert.InRange(PlayerZ, door + 2, door + 2.5f);
         Assert.Equal(string.Format("Kill {0} more enemies to open the door.", total / 3), Play.Get<UILabel>("OverlayText").text);
-        MovePlayer(Vector3.zero);
-        Play.Run("wait 0.1");
-        global::Globals.levelKills = total / 3;
-        MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, 4));
-        Play.Run("wait 0.1");
-        Play.Run("wait 1");
+        KillUntil(total * 40 / 100);
+        Play.Run("stick 0 1", "wait 0.2", "stick 0 -1", "wait 1.5");
         Assert.Equal(3, Play.Find("Panel").transform.localPosition.y);
-        global::Globals.levelKills = total * 40 / 100;
-        MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, -6));
-        Play.Run("wait 0.1");
-        Assert.True(Play.Find("VictoryPanel") != null && Play.Find("Star2") != null && Play.Find("Star3") == null);
+        Assert.True(Play.Until(() => Play.Find("VictoryPanel") != null, 2));
+        Assert.True(Play.Find("Star2") != null && Play.Find("Star3") == null);
         Assert.Equal((2, 2, 1), (PlayerPrefs.GetInt("Stars0"), PlayerPrefs.GetInt("totalStars"), PlayerPrefs.GetInt("Level1")));
         Play.Run("send \"_Main Camera\" MainMenu", "wait 0.5");
         Assert.True(Play.Get<UIButtonState>("02level").isEnabled);
@@ -115,22 +126,43 @@ public class DungeonFlowTests
     }
 
     [Fact]
-    public void TheBossRoomPlaysBossMusicAndItsPortalOpensWhenTheBossDies()
+    public void TheBossRoomPlaysBossMusicAndItsClosedPortalOpensWhenTheBossDies()
     {
         Play.Dungeon(prefs: new[] { ("FirstGame", 1), ("Level2", 1) });
         Play.Run("send Dungeon SelectDungeon 2", "send StoreNextButton Send");
-        MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, 8));
+        MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, -1));
         Assert.True(Play.Until(() => Globals.bossPool.activeSelf, 3));
         Assert.Equal("boss music", Play.Get<AudioSource>("_Main Camera").clip.name);
         Assert.Equal("The boss awaits! Defeat it to open the portal.", Play.Get<UILabel>("OverlayText").text);
         Assert.Same(Globals.bossPool, Play.Get<PlayerSkills>("Player").boss);
+        Play.Run("stick 0 -1", "wait 1.5");
         Assert.Equal(0, Play.Find("PortalDoor").transform.localPosition.y);
-        Globals.bossPool.SendMessage("Hit", new DamageInfo(1000, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
+        Assert.InRange(PlayerZ, Scenes.ExitRoomPosition.z - 6 + 2, Scenes.ExitRoomPosition.z);
+        Assert.Null(Play.Find("VictoryPanel"));
+        Play.Run("stick 0 0");
+        while (Globals.bossPool.GetComponent<enemy01>().life > 0)
+            Globals.bossPool.SendMessage("Hit", new DamageInfo(100, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
         Assert.True(Play.Get<Animation>("_portal").IsPlaying("Open"));
         Assert.True(global::Globals.bossChest.activeSelf);
         Assert.True(Play.Until(() => global::Globals.chests.Count(c => c.activeSelf) >= 6, 3));
         Assert.True(Play.Until(() => !Globals.bossPool.activeSelf, 3));
         Assert.Null(Play.Get<PlayerSkills>("Player").boss);
+        Play.Run("stick 0 -1");
+        Assert.True(Play.Until(() => Play.Find("VictoryPanel") != null, 2));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void ADungeonWithoutABossChosenAfterOneWithABossKeepsTheExitRoomsEnemiesAndOpenPortal()
+    {
+        Play.Dungeon(prefs: new[] { ("FirstGame", 1), ("Level2", 1) });
+        Play.Run("send Dungeon SelectDungeon 2", "send \"_Main Camera\" StoreBackButton", "send Dungeon SelectDungeon 0", "send StoreNextButton Send");
+        EnemySpawnPoint exit = Play.Find("ExitRoom").GetComponentInChildren<EnemySpawnPoint>();
+        Assert.False(exit.bossAvailable);
+        MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, 2));
+        Assert.True(Play.Until(() => exit.enemyQt == 0, 3));
+        Assert.Equal(2, global::Globals.enemies.Count(e => e != null && e.activeSelf && e.GetComponent<enemy01>().enemySpawnPoint == exit));
+        Assert.Equal(3, Play.Find("PortalDoor").transform.localPosition.y);
         Play.NoErrors();
     }
 
