@@ -169,16 +169,23 @@ public static partial class Scenes
             ("hit1", 0.5f, WrapMode.Default), ("death1", 1, WrapMode.Default));
         // A swing brings the weapon forward at 2.4 units a second, so that it reaches a player from
         // 1 to 1.3 units away in the attack's hit window and misses one the shield pushed back.
+        // enemy01 drops every change of state while its swing's ATTACK_IDLE lasts (attackTime: the
+        // 1 s swing less 0.21 s), and it swings again the next frame at a player in reach; so the
+        // swing's FinishedAttack event comes in the frame ATTACK_IDLE ends, 0.81 s into the swing.
         foreach (string swing in new[] { "attack1", "attack2", "attack3" })
-            AddClip(anim, swing, ranged ? new AnimationClip(1.5f)
-                : new AnimationClip(1.5f, "Weapon", new Vector3(0, 0.6f, -0.96f), new Vector3(0, 0.6f, 1.44f)), WrapMode.Once);
+        {
+            AnimationClip clip = ranged ? new AnimationClip(1.5f)
+                : new AnimationClip(1.5f, "Weapon", new Vector3(0, 0.6f, -0.96f), new Vector3(0, 0.6f, 1.44f));
+            clip.AddEvent(new AnimationEvent { time = 1.2125f, functionName = "FinishedAttack" });
+            AddClip(anim, swing, clip, WrapMode.Once);
+        }
 
         EnemyConfig conf = Add<EnemyConfig>(enemy);
         conf.health = health;
         conf.damage = damage;
         conf.armor = armor;
         conf.attackSpeed = 1.5f;
-        conf.attackDelay = 0.2f;
+        conf.attackDelay = -0.21f;
         conf.hitAnimationOnEveryHit = false;
         EnemyBehaviour behaviour = Add<EnemyBehaviour>(enemy);
         behaviour.behaviourType = behaviourType;
@@ -214,6 +221,8 @@ public static partial class Scenes
         e.launchPoint = new LaunchPoint();
         e.projectileLaunchPoint = Obj("LaunchPoint", enemy, 0, 1.2f, 1).transform;
         e.attackDistance = 1.3f;
+        // The blow counts from 0.4 s to 0.6 s into the swing.
+        e.halfAttackTime = 0.6f;
         if (ranged)
         {
             e.attackDistance = 8;

@@ -69,6 +69,7 @@ public class EnemyWeaponCollision : MonoBehaviour {
 				this.emitter.Emit();
 			}
 			this.StartCoroutine(EnemyWeaponCollision.playerController.Defended());
+			this.enemyScript.AttackDefended();
 		} else if (other.gameObject == EnemyWeaponCollision.thePlayer) {
 			// START HIT SECTION
 			// WE NEED TO CHECK THAT WE ARE IN THE ANIMATION STATE WHEN THE ATTACK SHOULD HIT

@@ -37,9 +37,6 @@ public class Profile
 		PlayerPrefs.Save();
 	}
 
-	/// <summary>
-	/// inGame tells gold picked up in play from gold that was bought or given.
-	/// </summary>
 	public static void AddGold(int x, bool inGame = false)
 	{
 		gold += x;
@@ -58,6 +55,7 @@ public class Profile
 		if (gem < cost.cost)
 			return false;
 		gem -= cost.cost;
+		Globals.m_instance.UpdateGoldUI();
 		PlayerPrefs.Save();
 		return true;
 	}

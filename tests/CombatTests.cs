@@ -8,17 +8,6 @@ public class CombatTests
 {
     static PlayerController Player => Play.Get<PlayerController>("Player");
 
-    static List<STATE> Watch(enemy01 enemy, float seconds)
-    {
-        var seen = new List<STATE>();
-        for (float t = 0; t < seconds; t += 1f / 60f)
-        {
-            EngineHost.Frame();
-            if (seen.Count == 0 || seen[seen.Count - 1] != enemy.state) seen.Add(enemy.state);
-        }
-        return seen;
-    }
-
     [Fact]
     public void DamageIsReducedByArmourButNeverBelowTheMinimumAndDeathOpensTheReviveScreen()
     {
@@ -40,18 +29,28 @@ public class CombatTests
         Play.NoErrors();
     }
 
+    // After its swing (its clip's FinishedAttack), a normal enemy walks at the player again, an
+    // offensive one idles first, and a defensive one flees, then comes back to attack.
     [Theory]
-    [InlineData(0, ENEMY_BEHAVIOUR_TYPE.NORMAL)]
-    [InlineData(2, ENEMY_BEHAVIOUR_TYPE.OFENSIVE)]
-    [InlineData(4, ENEMY_BEHAVIOUR_TYPE.DEFENSIVE)]
-    public void AnEnemyOfEachBehaviourWalksToThePlayerAndItsBlowLandsInTheAttackWindow(int group, ENEMY_BEHAVIOUR_TYPE behaviour)
+    [InlineData(0, ENEMY_BEHAVIOUR_TYPE.NORMAL, new[] { STATE.WALK, STATE.ATTACK_IDLE })]
+    [InlineData(2, ENEMY_BEHAVIOUR_TYPE.OFENSIVE, new[] { STATE.IDLE, STATE.WALK, STATE.ATTACK_IDLE })]
+    [InlineData(4, ENEMY_BEHAVIOUR_TYPE.DEFENSIVE, new[] { STATE.FLEE, STATE.WALK, STATE.ATTACK_IDLE })]
+    public void AnEnemyWalksToThePlayerItsBlowLandsInTheAttackWindowAndItsBehaviourFollows(int group, ENEMY_BEHAVIOUR_TYPE behaviour, STATE[] afterBlow)
     {
         Play.Dungeon();
         enemy01 enemy = Play.Spawn(group, Scenes.PlayerStart + new Vector3(0, 0, 6));
         Assert.Equal(behaviour, enemy.behaviour.behaviourType);
-        List<STATE> states = Watch(enemy, 5);
-        Assert.Equal(new[] { STATE.SPAWN2, STATE.IDLE, STATE.WALK, STATE.ATTACK_IDLE }, states.Take(4));
+        float farthest = 0;
+        var states = new List<STATE>();
+        for (float t = 0; t < 8; t += 1f / 60f)
+        {
+            EngineHost.Frame();
+            if (states.Count == 0 || states[states.Count - 1] != enemy.state) states.Add(enemy.state);
+            if (states.Count > 4) farthest = Mathf.Max(farthest, enemy.playerDistance);
+        }
+        Assert.Equal(new[] { STATE.SPAWN2, STATE.IDLE, STATE.WALK, STATE.ATTACK_IDLE }.Concat(afterBlow), states.Take(4 + afterBlow.Length));
         Assert.True(Player.life.CurrentValue < 100);
+        Assert.Equal(behaviour == ENEMY_BEHAVIOUR_TYPE.DEFENSIVE, farthest > 3);
         Play.NoErrors();
     }
 
@@ -166,6 +165,24 @@ public class CombatTests
     }
 
     [Fact]
+    public void ABlowOnTheShieldOutsideTheEnemysSwingMakesItRecoilAndAttackAgain()
+    {
+        Play.Dungeon();
+        PlayerController player = Player;
+        Play.Run("send DefenceButton OnPress true");
+        enemy01 enemy = Play.Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
+        Assert.True(Play.Until(() => enemy.state == STATE.WALK, 3));
+        EnemyWeaponCollision weapon = enemy.GetComponentInChildren<EnemyWeaponCollision>();
+        weapon.AllowWeaponHit(1);
+        weapon.OnTriggerEnter(player.shieldCollider[0]);
+        Assert.Equal((STATE.ATTACK_DEFENDED, STATE.ATTACK_DEFENDED), (enemy.state, player.state));
+        Assert.Equal(-1.5f, enemy.myAnimation["attack1"].speed);
+        Assert.True(Play.Until(() => enemy.state == STATE.ATTACK_IDLE, 1.5f));
+        Assert.Equal(1.5f, enemy.myAnimation["attack1"].speed);
+        Play.NoErrors();
+    }
+
+    [Fact]
     public void ReviveChargesItsCostOrStaysOpenAndDieEndsTheGameInDefeat()
     {
         Play.Dungeon(prefs: new[] { ("gem", 3) });
@@ -180,6 +197,7 @@ public class CombatTests
         Play.Run("send ReviveScreen ReviveButton");
         Assert.Null(Play.Find("ReviveScreen"));
         Assert.Equal((5, 100f, 1f, STATE.RESPAWN), (Profile.gem, player.life.CurrentValue, Time.timeScale, player.state));
+        Assert.Equal("00005", Play.Get<UILabel>("GemsLabel").text);
         Assert.False(Play.Get<SpecialButton>("SpecialButton1").isEnabled);
         Play.Run("wait 2.2");
         Assert.Equal(STATE.IDLE, player.state);
