@@ -58,6 +58,11 @@ public class Commands
     {
         GameObject target = GameObject.Find(words[1]);
         if (target == null) { output.WriteLine("No active object named " + words[1]); return; }
+        if (words[2] == "PurchasedItemPack" || words[2] == "PurchaseSucceeded")
+        {
+            output.WriteLine("Only the billing service answers a purchase: press PurchasePack1 to PurchasePack3.");
+            return;
+        }
         if (words.Count > 3)
         {
             object argument = Argument(words[3]);

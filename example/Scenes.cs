@@ -5,15 +5,15 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    /// <summary>A fresh engine with the scenes and prefabs registered, on the menu.</summary>
-    public static void Start(string prefsFile, int seed, bool online)
+    /// <summary>A fresh engine with the scenes and prefabs registered, on the menu or the scene named.</summary>
+    public static void Start(string prefsFile, int seed, bool online, string scene = null)
     {
         EngineHost.Reset();
         if (prefsFile != null) PlayerPrefs.Load(prefsFile);
         Random.InitState(seed);
         Application.internetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         Register();
-        EngineHost.LoadScene(0);
+        EngineHost.LoadScene(scene ?? (object)0);
         EngineHost.Frame();
     }
 

@@ -255,9 +255,6 @@ public class PlayerController : MonoBehaviour
     	special = 3;
     }
     
-    /// <summary>
-    /// ChangeSpecial below cycles through 1 to 5.
-    /// </summary>
     public virtual void ChangeSpecial4()
     {
     	special = 4;

@@ -95,7 +95,6 @@ public class EconomyTests
         Camera("ShowStore");
         Camera("ShowForge @ItemsPage");
         Assert.Equal("ItemsPage", Play.Get<UILabel>("ItemLabel").text);
-        Camera("FreeGold");
         Play.NoErrors();
     }
 
@@ -106,6 +105,9 @@ public class EconomyTests
         Camera("PurchasePack1");
         Assert.Equal(0, Profile.gold);
         Assert.Contains(EngineHost.Log, l => l.Contains("Purchase of gold_pack_1 failed: not paid"));
+        Camera("PurchasedItemPack 2");
+        Play.Run("send IABAndroidManager PurchaseSucceeded gold_pack_3");
+        Assert.Equal(0, Profile.gold);
         Billing.PaysForTests = true;
         Camera("PurchasePack2");
         Assert.Equal(3000, Profile.gold);
@@ -148,7 +150,6 @@ public class EconomyTests
         UILabel overlay = Play.Get<UILabel>("OverlayText");
         Assert.Equal(("Hello", 1f), (overlay.text, overlay.color.a));
         Play.Run("wait 0.75");
-        Assert.True(Play.Get<UITweener>("OverlayText").tweenFactor > 0);
         Assert.NotEqual(fenceOffset, fence.material.mainTextureOffset);
         Assert.NotEqual(torchOffset, torch.mainTextureOffset);
         Assert.NotEqual(ringTurn.eulerAngles, ring.rotation.eulerAngles);

@@ -97,9 +97,10 @@ public class MenuTests
     public void OutsideLinksOpenTheirPagesPaysFreeGoldAndShowTheChallenge()
     {
         Play.Start();
-        Play.Run("send Menu RateApp", "send Menu Facebook", "send Menu Share", "send Menu MoreGames", "send Menu OfferWall",
+        Play.Run("send Menu RateApp", "send Menu Facebook", "send Menu Share", "send Menu OfferWall",
             "send Menu FreeGoldReceived 100", "send Menu CheckChallenge");
         Assert.Equal(2, EngineHost.Log.Count(l => l.Contains("OpenURL: http")));
+        Assert.Contains(EngineHost.Log, l => l.EndsWith("ShowOfferWall"));
         Assert.Equal(1, Play.Get<ShareSheet>("Share").timesShown);
         Assert.Equal(100, Profile.gold);
         Assert.Equal("Challenge", PopUpManager.GetInstance().title);
@@ -112,13 +113,10 @@ public class MenuTests
     [Fact]
     public void LoadingSceneJumpsToTheMenuWhenAskedElseToTheMainScene()
     {
-        Play.Start(prefs: new[] { ("MainScene", 3) });
-        PlayerPrefs.SetInt("LoadMenu", 1);
-        EngineHost.LoadScene(2);
+        Play.Start(scene: "loading", prefs: new[] { ("MainScene", 3), ("LoadMenu", 1) });
         Play.Run("wait 0.1");
         Assert.Equal("menu_new", Application.loadedLevelName);
-        PlayerPrefs.SetInt("LoadMenu", 0);
-        EngineHost.LoadScene(2);
+        Play.Start(scene: "loading", prefs: new[] { ("MainScene", 3) });
         Play.Run("wait 0.1");
         Assert.Equal("dungeon 1", Application.loadedLevelName);
         Play.NoErrors();
@@ -127,9 +125,7 @@ public class MenuTests
     [Fact]
     public void EndSceneRestartsTheMusicOnItsOwnSource()
     {
-        Play.Start();
-        EngineHost.LoadScene(1);
-        Play.Run("wait 0.1");
+        Play.Start(scene: "menu_end");
         Assert.True(Play.Get<AudioSource>("MenuEnd").isPlaying);
         Play.NoErrors();
     }

@@ -12,8 +12,8 @@ public static class Play
 {
     static readonly Commands commands = new Commands(TextWriter.Null);
 
-    /// <summary>Starts on the menu with these int prefs, as `example --prefs FILE --seed N` does.</summary>
-    public static void Start(int seed = 1, bool online = false, params (string key, int value)[] prefs)
+    /// <summary>Starts on the menu (or the scene named) with these int prefs, as `example --prefs FILE --seed N` does.</summary>
+    public static void Start(int seed = 1, bool online = false, string scene = null, params (string key, int value)[] prefs)
     {
         Globals.gameMode = GAME_MODE.DUNGEON;
         Globals.musicOn = Globals.sfxOn = true;
@@ -22,7 +22,7 @@ public static class Play
         EngineHost.Output = null;
         string file = Path.GetTempFileName();
         File.WriteAllLines(file, prefs.Select(p => "int " + p.key + "=" + p.value));
-        Scenes.Start(file, seed, online);
+        Scenes.Start(file, seed, online, scene);
         PlayerPrefs.FilePath = null;
         File.Delete(file);
     }
@@ -30,7 +30,7 @@ public static class Play
     /// <summary>Starts and goes into the dungeon through the first level button.</summary>
     public static void Dungeon(int seed = 1, params (string key, int value)[] prefs)
     {
-        Start(seed, false, prefs);
+        Start(seed, prefs: prefs);
         Run("send Menu LoadLevel @01level", "wait 0.2");
     }
 

@@ -374,9 +374,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !mb.m_Destroyed) CallLifecycle(mb, message, other);
         }
 
-        /// <summary>Tells every live script that the application went to the background or came back.</summary>
-        public static void ApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
-
         /// <summary>The application quits: every live script hears OnApplicationQuit, then the prefs are saved.</summary>
         public static void ApplicationQuit()
         {

@@ -21,7 +21,6 @@ namespace UnityEngine
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip) { lastOneShot = clip?.name; }
-        public void PlayOneShot(AudioClip clip, float volumeScale) => PlayOneShot(clip);
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1) { }
     }
 
@@ -99,7 +98,6 @@ namespace UnityEngine
 
     public class ParticleEmitter : Component
     {
-        public bool enabled = true;
         public bool emit;
         public float minSize = 0.1f, maxSize = 0.1f;
         public int particleCount;

@@ -35,8 +35,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => EngineHost.QueueDestroy(obj);
         public static Object Instantiate(Object original) => EngineHost.Clone(original, false, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            EngineHost.Clone(original, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, false, default, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)EngineHost.Clone(original, true, position, rotation);
@@ -53,7 +51,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -77,7 +74,6 @@ namespace UnityEngine
         }
 
         public Component AddComponent(Type type) => EngineHost.AddComponent(this, type);
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component GetComponent(Type type) => m_Components.Find(c => type.IsInstanceOfType(c));
         public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
@@ -95,7 +91,6 @@ namespace UnityEngine
             Collect(type, includeInactive, list);
             return list.ToArray();
         }
-        public T[] GetComponentsInChildren<T>() where T : Component => Array.ConvertAll(GetComponentsInChildren(typeof(T)), c => (T)c);
         void Collect(Type type, bool includeInactive, List<Component> list)
         {
             if (!includeInactive && !activeInHierarchy) return;
@@ -110,7 +105,6 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName) => EngineHost.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver, true);
         public void BroadcastMessage(string methodName, object value) => EngineHost.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver, true);
         public void BroadcastMessage(string methodName, object value, SendMessageOptions options) => EngineHost.Send(this, methodName, value, true, options, true);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => EngineHost.Send(this, methodName, null, false, options, true);
 
         public static GameObject Find(string name) => EngineHost.Find(go => go.name == name);
         public static GameObject FindWithTag(string tag) => EngineHost.Find(go => go.tag == tag);
@@ -127,20 +121,14 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T GetComponent<T>() where T : Component => m_GameObject.GetComponent<T>();
-        public Component GetComponent(string type) => m_GameObject.GetComponent(type);
         public Component GetComponentInChildren(Type type) => m_GameObject.GetComponentInChildren(type);
         public T GetComponentInChildren<T>() where T : Component => m_GameObject.GetComponentInChildren<T>();
         public Component[] GetComponentsInChildren(Type type) => m_GameObject.GetComponentsInChildren(type);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => m_GameObject.GetComponentsInChildren(type, includeInactive);
-        public T[] GetComponentsInChildren<T>() where T : Component => m_GameObject.GetComponentsInChildren<T>();
 
         public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject.SendMessage(methodName, options);
-        public void BroadcastMessage(string methodName) => m_GameObject.BroadcastMessage(methodName);
         public void BroadcastMessage(string methodName, object value) => m_GameObject.BroadcastMessage(methodName, value);
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.BroadcastMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -186,7 +174,7 @@ namespace UnityEngine
         internal bool m_Done;
     }
 
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -254,7 +242,6 @@ namespace UnityEngine
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) =>
             position += relativeTo == Space.Self ? rotation * translation : translation;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
         public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
         public void Rotate(Vector3 eulerAngles) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles);
         public void RotateAround(Vector3 point, Vector3 axis, float angle)

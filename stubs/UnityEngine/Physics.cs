@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Impulse }
+    public enum ForceMode { Impulse }
 
     public class Collider : Component
     {
@@ -59,19 +59,11 @@ namespace UnityEngine
         protected override float LocalRadius => radius;
     }
 
-    public class BoxCollider : Collider
-    {
-        public Vector3 size = Vector3.one;
-        protected override float LocalRadius => Mathf.Max(size.x, Mathf.Max(size.y, size.z)) / 2;
-    }
-
     public class CharacterController : Collider
     {
         public float radius = 0.5f;
-        public float height = 2;
         public bool detectCollisions = true;
         public Vector3 velocity { get; private set; }
-        public bool isGrounded => true;
         protected override float LocalRadius => radius;
 
         public void Move(Vector3 motion)

@@ -48,11 +48,9 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
 
         static void Write(string kind, object message)
         {
@@ -67,8 +65,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
 
-        /// <summary>The plain file the prefs are read from and saved to (lines "int NAME=VALUE",
-        /// "float NAME=VALUE" or "string NAME=VALUE"); null keeps them in memory only.</summary>
+        /// <summary>The plain file the prefs are read from and saved to (lines "int NAME=VALUE");
+        /// null keeps them in memory only.</summary>
         public static string FilePath { get; set; }
 
         public static void Load(string path)
@@ -83,8 +81,6 @@ namespace UnityEngine
                 if (line.Length == 0 || line.StartsWith("#") || space < 0 || eq < space) continue;
                 string kind = line.Substring(0, space), key = line.Substring(space + 1, eq - space - 1).Trim(), value = line.Substring(eq + 1).Trim();
                 if (kind == "int") s_Values[key] = int.Parse(value, CultureInfo.InvariantCulture);
-                else if (kind == "float") s_Values[key] = float.Parse(value, CultureInfo.InvariantCulture);
-                else s_Values[key] = value;
             }
         }
 
@@ -93,22 +89,13 @@ namespace UnityEngine
             if (FilePath == null) return;
             var lines = new List<string>();
             foreach (var pair in s_Values)
-            {
-                string kind = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
-                lines.Add(kind + " " + pair.Key + "=" + Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
-            }
+                lines.Add("int " + pair.Key + "=" + Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
             lines.Sort(StringComparer.Ordinal);
             File.WriteAllLines(FilePath, lines);
         }
 
         public static int GetInt(string key, int defaultValue = 0) => s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static void SetInt(string key, int value) => s_Values[key] = value;
-        public static float GetFloat(string key, float defaultValue = 0) => s_Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static void SetFloat(string key, float value) => s_Values[key] = value;
-        public static string GetString(string key, string defaultValue = "") => s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static void SetString(string key, string value) => s_Values[key] = value;
-        public static bool HasKey(string key) => s_Values.ContainsKey(key);
-        public static void DeleteKey(string key) => s_Values.Remove(key);
         public static void DeleteAll() => s_Values.Clear();
     }
 
@@ -123,8 +110,6 @@ namespace UnityEngine
         /// <summary>The folder text resources are read from: Resources beside the build.</summary>
         public static string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type type)
         {
             Object asset = EngineHost.FindAsset(path);
@@ -138,7 +123,7 @@ namespace UnityEngine
         }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -168,10 +153,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow, DownArrow, RightArrow, LeftArrow
+        L
     }
 
     /// <summary>Keys and axes as the host passes them in.</summary>
