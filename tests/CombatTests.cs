@@ -75,7 +75,7 @@ public class CombatTests
     {
         Play.Dungeon();
         enemy01 enemy = Play.Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
-        EnemyWeaponCollision weapon = enemy.GetComponentInChildren<EnemyWeaponCollision>();
+        EnemyWeaponCollision weapon = (EnemyWeaponCollision)enemy.GetComponentInChildren(typeof(EnemyWeaponCollision));
         Collider body = Play.Get<CharacterController>("Player");
         Play.Run("wait 0.1");
         enemy.attackStart = Time.time - 0.2f;
@@ -172,7 +172,7 @@ public class CombatTests
         Play.Run("send DefenceButton OnPress true");
         enemy01 enemy = Play.Spawn(0, Scenes.PlayerStart + new Vector3(0, 0, 6));
         Assert.True(Play.Until(() => enemy.state == STATE.WALK, 3));
-        EnemyWeaponCollision weapon = enemy.GetComponentInChildren<EnemyWeaponCollision>();
+        EnemyWeaponCollision weapon = (EnemyWeaponCollision)enemy.GetComponentInChildren(typeof(EnemyWeaponCollision));
         weapon.AllowWeaponHit(1);
         weapon.OnTriggerEnter(player.shieldCollider[0]);
         Assert.Equal((STATE.ATTACK_DEFENDED, STATE.ATTACK_DEFENDED), (enemy.state, player.state));
@@ -202,7 +202,7 @@ public class CombatTests
         Play.Run("wait 2.2");
         Assert.Equal(STATE.IDLE, player.state);
         Assert.True(Play.Get<SpecialButton>("SpecialButton1").isEnabled);
-        EnemySpawnPoint room = Play.FirstRoom.GetComponentInChildren<EnemySpawnPoint>();
+        EnemySpawnPoint room = (EnemySpawnPoint)Play.FirstRoom.GetComponentInChildren(typeof(EnemySpawnPoint));
         player.transform.position = room.transform.position;
         Play.Run("wait 0.1");
         Assert.True(room.inRange);

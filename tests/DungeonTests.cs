@@ -61,7 +61,7 @@ public class DungeonFlowTests
         Assert.True(Globals.store.activeSelf && Play.Find("ItemsPage") != null);
         Assert.Equal(5, Globals.enemiesPool.Count);
         Assert.Equal("ogre_boss(Clone)", Globals.bossPool.name);
-        Assert.True(Play.Find("ExitRoom").GetComponentInChildren<EnemySpawnPoint>().bossAvailable);
+        Assert.True(((EnemySpawnPoint)Play.Find("ExitRoom").GetComponentInChildren(typeof(EnemySpawnPoint))).bossAvailable);
         Assert.Equal(9, global::Globals.chests.Count(c => c != null));
         Play.Run("send StoreNextButton Send", "wait 1");
         Assert.Equal(0, Play.Find("PortalDoor").transform.localPosition.y);
@@ -74,7 +74,7 @@ public class DungeonFlowTests
     public void EnteringARoomSpawnsItsEnemiesFromThePools()
     {
         Play.Dungeon();
-        EnemySpawnPoint room = Play.FirstRoom.GetComponentInChildren<EnemySpawnPoint>();
+        EnemySpawnPoint room = (EnemySpawnPoint)Play.FirstRoom.GetComponentInChildren(typeof(EnemySpawnPoint));
         int inRoom = room.enemyQt;
         Play.Run("stick 0 0.5", "wait 1", "stick 0 0", "wait 3");
         Assert.True(room.inRange);
@@ -142,10 +142,10 @@ public class DungeonFlowTests
         Play.Run("stick 0 0");
         while (Globals.bossPool.GetComponent<enemy01>().life > 0)
             Globals.bossPool.SendMessage("Hit", new DamageInfo(100, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
-        Assert.True(Play.Get<Animation>("_portal").IsPlaying("Open"));
         Assert.True(global::Globals.bossChest.activeSelf);
         Assert.True(Play.Until(() => global::Globals.chests.Count(c => c.activeSelf) >= 6, 3));
         Assert.True(Play.Until(() => !Globals.bossPool.activeSelf, 3));
+        Assert.Equal(3, Play.Find("PortalDoor").transform.localPosition.y);
         Assert.Null(Play.Get<PlayerSkills>("Player").boss);
         Play.Run("stick 0 -1");
         Assert.True(Play.Until(() => Play.Find("VictoryPanel") != null, 2));
@@ -157,7 +157,7 @@ public class DungeonFlowTests
     {
         Play.Dungeon(prefs: new[] { ("FirstGame", 1), ("Level2", 1) });
         Play.Run("send Dungeon SelectDungeon 2", "send \"_Main Camera\" StoreBackButton", "send Dungeon SelectDungeon 0", "send StoreNextButton Send");
-        EnemySpawnPoint exit = Play.Find("ExitRoom").GetComponentInChildren<EnemySpawnPoint>();
+        EnemySpawnPoint exit = (EnemySpawnPoint)Play.Find("ExitRoom").GetComponentInChildren(typeof(EnemySpawnPoint));
         Assert.False(exit.bossAvailable);
         MovePlayer(Scenes.ExitRoomPosition + new Vector3(0, 0, 2));
         Assert.True(Play.Until(() => exit.enemyQt == 0, 3));
@@ -170,7 +170,7 @@ public class DungeonFlowTests
     public void ASpawnThatFailsKeepsTheRoomsEnemyForLater()
     {
         Play.Dungeon();
-        EnemySpawnPoint room = Play.FirstRoom.GetComponentInChildren<EnemySpawnPoint>();
+        EnemySpawnPoint room = (EnemySpawnPoint)Play.FirstRoom.GetComponentInChildren(typeof(EnemySpawnPoint));
         int inRoom = room.enemyQt;
         global::Globals.paused = true;
         MovePlayer(room.transform.position);

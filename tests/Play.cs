@@ -46,7 +46,7 @@ public static class Play
     /// <summary>Spawns an enemy of the dungeon's group at a point, as a room's spawn point does.</summary>
     public static enemy01 Spawn(int group, Vector3 at)
     {
-        Assert.True(Globals.ActivateEnemy(at, Vector3.one, new List<int> { group }, FirstRoom.GetComponentInChildren<EnemySpawnPoint>()));
+        Assert.True(Globals.ActivateEnemy(at, Vector3.one, new List<int> { group }, (EnemySpawnPoint)FirstRoom.GetComponentInChildren(typeof(EnemySpawnPoint))));
         return Globals.enemies.First(e => e != null && e.activeSelf && (e.transform.position - at).magnitude < 1).GetComponent<enemy01>();
     }
 

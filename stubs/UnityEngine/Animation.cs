@@ -65,7 +65,6 @@ namespace UnityEngine
         public AnimationState this[string name] => states.Find(s => s.name == name);
 
         public bool isPlaying => states.Exists(s => s.enabled);
-        public bool IsPlaying(string name) => this[name]?.enabled == true;
 
         public bool Play() => clipName != null && Play(clipName);
         public bool Play(string animation) => Play(animation, 0);

@@ -83,7 +83,6 @@ namespace UnityEngine
             Component[] all = GetComponentsInChildren(type);
             return all.Length > 0 ? all[0] : null;
         }
-        public T GetComponentInChildren<T>() where T : Component => (T)GetComponentInChildren(typeof(T));
         public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
@@ -122,7 +121,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T GetComponent<T>() where T : Component => m_GameObject.GetComponent<T>();
         public Component GetComponentInChildren(Type type) => m_GameObject.GetComponentInChildren(type);
-        public T GetComponentInChildren<T>() where T : Component => m_GameObject.GetComponentInChildren<T>();
         public Component[] GetComponentsInChildren(Type type) => m_GameObject.GetComponentsInChildren(type);
 
         public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
