@@ -54,6 +54,20 @@ public class CombatTests
         Play.NoErrors();
     }
 
+    // Spawned touching, side by side, a normal (blow of 6 through the armour) and an offensive
+    // enemy (8) slide along each other to the standing player, and both strike in the same swing.
+    [Fact]
+    public void TwoEnemiesSpawnedTouchingBothReachThePlayerAndBothBlowsLand()
+    {
+        Play.Dungeon();
+        Play.Spawn(0, Scenes.PlayerStart + new Vector3(-0.5f, 0, 6));
+        Play.Spawn(2, Scenes.PlayerStart + new Vector3(0.5f, 0, 6));
+        Assert.True(Play.Until(() => Player.life.CurrentValue < 100, 8));
+        Play.Run("wait 0.3");
+        Assert.Equal(100 - 6 - 8, Player.life.CurrentValue);
+        Play.NoErrors();
+    }
+
     [Fact]
     public void ArchersShootPooledArrowsThatHitThePlayer()
     {

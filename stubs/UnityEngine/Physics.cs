@@ -1,8 +1,9 @@
 // Stand-in for the engine's physics (UnityEngine), kept plain: every collider counts as a sphere,
 // triggers report enter and exit once a fixed step between colliders of different objects of which
 // one moves (a rigidbody or a character controller), rigidbodies fall onto the ground plane y = 0,
-// character controllers move where they are told but not into another solid collider, and rays hit
-// spheres or the ground.
+// character controllers move where they are told but slide along another solid collider they meet
+// (the part of the motion toward its centre, on the ground plane, left out), and rays hit spheres or
+// the ground.
 using System;
 using System.Collections.Generic;
 
@@ -68,23 +69,32 @@ namespace UnityEngine
 
         public void Move(Vector3 motion)
         {
-            bool moved = Step(motion);
-            velocity = moved && Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
+            motion = Step(motion);
+            velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
         }
 
         public bool SimpleMove(Vector3 speed)
         {
             speed.y = 0;
-            velocity = Step(speed * Time.deltaTime) ? speed : Vector3.zero;
+            Move(speed * Time.deltaTime);
             return true;
         }
 
-        // A move that would bring it closer into another solid collider is not made.
-        bool Step(Vector3 motion)
+        // A move that would bring it closer into another solid collider keeps only its part along that
+        // collider, and is made when that part is free; it gives the motion made.
+        Vector3 Step(Vector3 motion)
         {
-            if (detectCollisions && Physics.Blocked(this, motion)) return false;
+            Collider wall = detectCollisions ? Physics.Blocking(this, motion) : null;
+            if (wall != null)
+            {
+                Vector3 toWall = wall.WorldCenter - WorldCenter;
+                toWall.y = 0;
+                toWall = toWall.normalized;
+                motion -= toWall * Vector3.Dot(motion, toWall);
+                if (Physics.Blocking(this, motion) != null) return Vector3.zero;
+            }
             transform.position += motion;
-            return true;
+            return motion;
         }
     }
 
@@ -171,7 +181,7 @@ namespace UnityEngine
             }
         }
 
-        internal static bool Blocked(Collider mover, Vector3 motion)
+        internal static Collider Blocking(Collider mover, Vector3 motion)
         {
             Vector3 from = mover.WorldCenter, to = from + motion;
             foreach (Collider c in EngineHost.LiveColliders())
@@ -179,9 +189,9 @@ namespace UnityEngine
                 if (c == mover || c.isTrigger || !c.DetectsCollisions || c.transform.root == mover.transform.root || s_Ignored.Contains((mover, c))) continue;
                 float reach = mover.WorldRadius + c.WorldRadius;
                 Vector3 center = c.WorldCenter;
-                if ((to - center).magnitude < reach && (to - center).magnitude < (from - center).magnitude) return true;
+                if ((to - center).magnitude < reach && (to - center).magnitude < (from - center).magnitude) return c;
             }
-            return false;
+            return null;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
