@@ -120,7 +120,7 @@ public static partial class Scenes
         menu.notificationTxt = Label("NotificationsLabel", menu.panelSettings);
         menu.controlTxt = Label("ControlLabel", menu.panelSettings);
         menu.panelAbout = Obj("PanelAbout", ui);
-        menu.panelHelp = Obj("PanelHelp", ui);
+        menu.panelHelp = Inactive(Obj("PanelHelp", ui));
         menu.panelSelectChar = Inactive(Obj("PanelSelectChar", ui));
 
         // The level buttons are found by name when the menu starts, so their panel is active.

@@ -8,7 +8,8 @@ public class CheckPlayerBehind : MonoBehaviour
 	public Component[] renderers; // renderers for the prefab
 	public int i;
 	/// <summary>
-	/// Counts colliders inside the trigger; the materials go back only when it drops below 1.
+	/// Counts the player's colliders inside the trigger; the materials go back only when it drops
+	/// below 1.
 	/// </summary>
 	public int itemsBehind; // Used to keep track of how many prefab statues (2) are attached to the same prefab
 	/// <summary>
@@ -45,9 +46,9 @@ public class CheckPlayerBehind : MonoBehaviour
 	public void OnTriggerEnter (Collider other) 
 	{
 		// Set the prefab's renderers to transparent if a player enters the area 
+		if (other.gameObject != thePlayer) return;
 		itemsBehind += 1; // Keep track of items behind the prefabs we are targeting
 	
-		// Counted for every collider, including non-player ones, since the tag is not checked.
 		if (!transparent)  // Set transparent to true (can set an ordere so that the logic is controlled once and is not processed everytime)
 		{
 			transparent = true;
@@ -61,8 +62,7 @@ public class CheckPlayerBehind : MonoBehaviour
 	// OnTriggerExit - Keeps track of player objects behind prefab - returns back to original state when needed 
 	public void OnTriggerExit (Collider other) 
 	{
-		// Exit also counts any collider, so it must balance the enter count for the prefab to
-		// become opaque again.
+		if (other.gameObject != thePlayer) return;
 		itemsBehind -= 1; // Keep track of items behind
 
 		if (transparent && itemsBehind < 1) // if true and nothing is left behind the prefab

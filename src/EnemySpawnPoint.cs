@@ -108,7 +108,7 @@ public class EnemySpawnPoint : MonoBehaviour {
 				yield break;
 			}
 			if (this.spawnPoints.Length == 0) {
-				pos = this.objColliderSphere.center;
+				pos = this.transform.TransformPoint(this.objColliderSphere.center);
 			} else {
 				pos = this.spawnPoints[this.currentSpawnPoint].transform.position;
 				// Spawn points are used in turn and wrap back to 0.

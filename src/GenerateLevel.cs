@@ -16,6 +16,7 @@ public class GenerateLevel : MonoBehaviour
 
 	public virtual void OnEnable()
 	{
+		if (!Application.isPlaying) return;
 		// Range is exclusive at the top, so 0..13 / 5 picks room 0, 1 or 2. Room 2 comes up for 4
 		// of the 14 values.
 		GameObject firstRoom = GameObject.Instantiate(this.rooms[UnityEngine.Random.Range(0, 14) / 5]);

@@ -32,14 +32,10 @@ public class MagicBolts : Magic
         }
     }
 
-    /// <summary>
-    /// Unlike the fireball and tornado, this Init does not check current mana before subtracting
-    /// the cost.
-    /// </summary>
     public override bool Init(Vector3 pos, Quaternion rot, PlayerController thePlayer, StatController playerSats)
     {
         var retVal = false;
-        if (!gameObject.active)
+        if (!gameObject.active && thePlayer.mana.CurrentValue >= GetManaCost())
         {
             playerController = thePlayer;
             magicAnimation = Globals.ANIM_MAGIC;

@@ -31,13 +31,10 @@ public class MagicImplosion : Magic
         }
     }
 
-    /// <summary>
-    /// Subtracts the cost without checking current mana first.
-    /// </summary>
     public override bool Init(Vector3 pos, Quaternion rot, PlayerController thePlayer, StatController playerSats)
     {
         var retVal = false;
-        if (!gameObject.active)
+        if (!gameObject.active && thePlayer.mana.CurrentValue >= GetManaCost())
         {
             playerController = thePlayer;
             magicAnimation = Globals.ANIM_MAGIC;

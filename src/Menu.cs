@@ -23,7 +23,7 @@ public class Menu: MonoBehaviour
 	public GameObject starterButton;
 
 	public new static int MENU_MAIN_LEFT = 6;
-	public new static int MENU_MAIN_TOP = Screen.height - 50;
+	public new static int MENU_MAIN_TOP;
 	public new static int MENU_TOP = 70;
 	public new static int MENU_BACK_TOP = 250;
 	public new static int MENU_SPACE = 40;
@@ -565,6 +565,10 @@ public class Menu: MonoBehaviour
 
 			panelAbout.SetActive(false);
 			panelSettings.SetActive(false);
+			panelHelp.SetActive(false);
+			panelSelectChar.SetActive(false);
+			panelSelectLevel.SetActive(false);
+			splash.SetActive(true);
 			panelMainMenu.SetActive(true);
 			UpdateButtons();
 			break;
@@ -603,6 +607,7 @@ public class Menu: MonoBehaviour
 		case MENU_STATE.HELP:
 			panelMainMenu.SetActive(false);
 			splash.SetActive(false);
+			panelHelp.SetActive(true);
 			break;
 		case MENU_STATE.ABOUT:
 			panelAbout.SetActive(true);

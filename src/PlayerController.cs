@@ -452,6 +452,8 @@ public class PlayerController : MonoBehaviour
     {
         GetComponent<AudioSource>().PlayOneShot(audioDeath);
         yield return new WaitForSeconds(myAnimation[Globals.ANIM_DEATH1].length);
+        if (state != STATE.DYING)
+        	yield break;
 		if (Globals.gameMode == GAME_MODE.DUNGEON)
 		{
 			Globals.PlayerDied();
@@ -657,10 +659,9 @@ public class PlayerController : MonoBehaviour
 					activeWeapon.ClearEnemiesHit();
 				currentAttackStart = Time.time;
 				trailState = 0;
-				// The swing clips are set to ClampForever in Awake, so this loop depends on
-				// isPlaying turning false once the clip ends. If a wrap mode is changed there,
-				// this loop can stop ending on its own.
-				while(myAnimation.isPlaying)
+				// The swing clips are set to ClampForever in Awake and never stop playing, so the
+				// swing lasts its clip's length at the clip's speed.
+				while(Time.time - currentAttackStart < myAnimation[anim].length / myAnimation[anim].speed)
 				{							
 					yield return new WaitForSeconds(0.01f);	
 					//if player is being attacked in attack stage, interrupt

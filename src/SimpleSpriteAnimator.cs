@@ -96,7 +96,7 @@ public class SimpleSpriteAnimator : MonoBehaviour
 			} else {
 				indexFloat -= lastDeltaTime * framesPerSecond;
 				index = (int)indexFloat;
-				if (index <= 0) { times++; index = totalFrames; indexFloat = totalFrames; }	//this animation has played over its limit
+				if (indexFloat < 0) { times++; index = totalFrames - 1; indexFloat = totalFrames; }	//this animation has played over its limit
 			}
 
 			// timesToPlay 0 loops forever. With clampForever, the animation holds on its last
@@ -131,7 +131,7 @@ public class SimpleSpriteAnimator : MonoBehaviour
 	public virtual void Activate()
 	{
 		index = 0;
-		indexFloat = 0;
+		indexFloat = playReverse ? totalFrames : 0;
 		times = 0;
 		isActive = true;
 		thisRenderer.enabled = true;

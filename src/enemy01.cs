@@ -413,7 +413,7 @@ public class enemy01 : MonoBehaviour {
 		yield return new WaitForSeconds(1f);
 		
 		myAnimation[Globals.ANIM_ATTACK1].speed = attackSpeed;
-		myAnimation[Globals.ANIM_ATTACK1].wrapMode = WrapMode.Loop;
+		myAnimation[Globals.ANIM_ATTACK1].wrapMode = WrapMode.Once;
 
 		ChangeState(STATE.ATTACK);
 	}

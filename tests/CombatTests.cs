@@ -192,15 +192,20 @@ public class CombatTests
         Assert.Equal((STATE.ATTACK_DEFENDED, STATE.ATTACK_DEFENDED), (enemy.state, player.state));
         Assert.Equal(-1.5f, enemy.myAnimation["attack1"].speed);
         Assert.True(Play.Until(() => enemy.state == STATE.ATTACK_IDLE, 1.5f));
-        Assert.Equal(1.5f, enemy.myAnimation["attack1"].speed);
+        Assert.Equal((1.5f, WrapMode.Once), (enemy.myAnimation["attack1"].speed, enemy.myAnimation["attack1"].wrapMode));
         Play.NoErrors();
     }
 
     [Fact]
     public void ReviveChargesItsCostOrStaysOpenAndDieEndsTheGameInDefeat()
     {
-        Play.Dungeon(prefs: new[] { ("gem", 3) });
+        Play.Dungeon(prefs: new[] { ("gem", 8) });
         PlayerController player = Player;
+        // Revived while its death still plays, the player is not taken for dead after it.
+        player.ApplyDamage(new DamageInfo(500, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
+        Assert.True(player.Revive(player.respawnCost));
+        Play.Run("wait 3");
+        Assert.True(Play.Find("ReviveScreen") == null && Time.timeScale == 1 && player.state == STATE.IDLE);
         player.ApplyDamage(new DamageInfo(500, DamageInfo.ATTACK_TYPE.MELEE, Vector2.zero));
         Assert.True(Play.Until(() => Play.Find("ReviveScreen") != null, 3));
         Play.Run("wait 0.1", "send ReviveScreen ReviveButton", "send ReviveScreen BuyButton");

@@ -85,6 +85,16 @@ public class DungeonFlowTests
         MovePlayer(EngineHost.Objects.First(o => o.name.StartsWith("10_corridor")).transform.Find("WayPoint").position);
         Play.Run("wait 0.1");
         Assert.All(spawned, e => Assert.True(e.GetComponent<enemy01>().goingToWayPoint));
+
+        // A room with no spawn points spawns at its trigger's centre, wherever the room lies.
+        EnemySpawnPoint bare = EngineHost.Objects.Where(o => o.name.Contains("_room") && o != Play.FirstRoom)
+            .Select(o => (EnemySpawnPoint)o.GetComponentInChildren(typeof(EnemySpawnPoint))).First(p => p.enemyQt > 0);
+        bare.spawnPoints = new GameObject[0];
+        MovePlayer(bare.transform.position);
+        Play.Run("wait 3");
+        var inBare = global::Globals.enemies.Where(e => e != null && e.activeSelf && e.GetComponent<enemy01>().enemySpawnPoint == bare).ToList();
+        Assert.NotEmpty(inBare);
+        Assert.All(inBare, e => Assert.InRange(Vector3.Scale(e.transform.position - bare.transform.position, new Vector3(1, 0, 1)).magnitude, 0, 2));
         Play.NoErrors();
     }
 

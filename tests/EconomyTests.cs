@@ -1,4 +1,5 @@
 // Pause and options, the store and economy, the HUD and the effects.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -152,6 +153,15 @@ public class EconomyTests
         Play.Run("wait 0.75");
         Assert.NotEqual(fenceOffset, fence.material.mainTextureOffset);
         Assert.NotEqual(torchOffset, torch.mainTextureOffset);
+        // Played backwards, the flame starts on its last frame and shows every frame down to 0.
+        SimpleSpriteAnimator flame = EngineHost.Objects.First(o => o.name == "Torch").GetComponent<SimpleSpriteAnimator>();
+        flame.playReverse = true;
+        flame.Activate();
+        Play.Run("wait 0.02");
+        Assert.Equal((flame.totalFrames - 1, 0), (flame.index, flame.times));
+        var frames = new HashSet<int>();
+        Assert.True(Play.Until(() => { frames.Add(flame.index); return flame.times == 1; }, 2));
+        Assert.Equal(Enumerable.Range(0, flame.totalFrames), frames.OrderBy(f => f));
         Assert.NotEqual(ringTurn.eulerAngles, ring.rotation.eulerAngles);
         Assert.NotEqual(orbitAt, orbit.position);
         Assert.Equal((orbitAt - player.position).magnitude, (orbit.position - player.position).magnitude, 2);

@@ -44,7 +44,9 @@ public class MenuTests
         Play.Run("send Menu BackToMain");
         Assert.False(Menu.panelAbout.activeSelf || Menu.panelSettings.activeSelf);
         Play.Run("send Menu Help");
-        Assert.False(Menu.panelMainMenu.activeSelf);
+        Assert.True(Menu.panelHelp.activeSelf && !Menu.panelMainMenu.activeSelf && !Menu.splash.activeSelf);
+        Play.Run("send Menu BackToMain");
+        Assert.True(!Menu.panelHelp.activeSelf && Menu.panelMainMenu.activeSelf && Menu.splash.activeSelf);
         Play.NoErrors();
     }
 
@@ -67,7 +69,9 @@ public class MenuTests
         Play.Start();
         Play.Run("send Menu ChooseLevel");
         Assert.True(Menu.panelSelectChar.activeSelf);
-        Play.Run("send Menu SelectFemale");
+        Play.Run("send Menu BackToMain");
+        Assert.True(!Menu.panelSelectChar.activeSelf && !Menu.panelSelectLevel.activeSelf && Menu.splash.activeSelf);
+        Play.Run("send Menu ChooseLevel", "send Menu SelectFemale");
         Assert.Equal("menu_new", Application.loadedLevelName);
         Play.Run("send Menu SelectMale", "wait 0.1");
         Assert.Equal("dungeon 1", Application.loadedLevelName);

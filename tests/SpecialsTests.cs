@@ -40,6 +40,9 @@ public class SpecialsTests
         Play.Run("wait 0.6", "send SpecialButton2 OnClick", "send Player CastSpecial 3");
         Assert.True(Play.Get<SpecialButton>("SpecialButton1").isEnabled);
         Assert.False(Play.Get<SpecialButton>("SpecialButton2").isEnabled);
+        Transform at = Player.transform;
+        foreach (Magic spell in Play.Get<PlayerSkills>("Player").specials)
+            Assert.False(spell.GetManaCost() > 20 && spell.Init(at.position, at.rotation, Player, Player.statController));
         Assert.Equal(20, Player.mana.CurrentValue);
         Assert.Null(Play.Find("MagicExplosion"));
         Assert.Null(Play.Find("MagicBlueTornado"));

@@ -127,6 +127,8 @@ namespace UnityEngine
 
     public static class Application
     {
+        /// <summary>Always true: the stand-in has no editor, so scripts run only in play.</summary>
+        public static bool isPlaying => true;
         public static int loadedLevel { get; private set; } = -1;
         public static string loadedLevelName { get; private set; } = "";
         /// <summary>NotReachable on these machines unless the host says otherwise.</summary>
