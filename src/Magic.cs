@@ -21,7 +21,7 @@ public class Magic : MonoBehaviour
     /// <summary>
     /// The base Init always returns false, so a subclass that does not override it never casts.
     /// </summary>
-    public virtual bool Init(Vector3 pos, Quaternion rot, PlayerController thePlayer, StatController playerSats)
+    public virtual bool Init(Vector3 pos, Quaternion rot, PlayerController thePlayer, StatController playerStats)
     {
         Debug.Log("Parent Magic Class");
         return false;

@@ -65,7 +65,7 @@ public class MagicBlueTornado : Magic
         gameObject.active = false;
     }
 
-    public override bool Init(Vector3 pos, Quaternion rot, PlayerController thePlayer, StatController playerSats)
+    public override bool Init(Vector3 pos, Quaternion rot, PlayerController thePlayer, StatController playerStats)
     {
         var retVal = false;
         // Mana is checked and taken here, but the effect only begins in DoMagic. The state check

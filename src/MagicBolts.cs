@@ -32,7 +32,7 @@ public class MagicBolts : Magic
         }
     }
 
-    public override bool Init(Vector3 pos, Quaternion rot, PlayerController thePlayer, StatController playerSats)
+    public override bool Init(Vector3 pos, Quaternion rot, PlayerController thePlayer, StatController playerStats)
     {
         var retVal = false;
         if (!gameObject.active && thePlayer.mana.CurrentValue >= GetManaCost())

@@ -31,7 +31,7 @@ public class MagicImplosion : Magic
         }
     }
 
-    public override bool Init(Vector3 pos, Quaternion rot, PlayerController thePlayer, StatController playerSats)
+    public override bool Init(Vector3 pos, Quaternion rot, PlayerController thePlayer, StatController playerStats)
     {
         var retVal = false;
         if (!gameObject.active && thePlayer.mana.CurrentValue >= GetManaCost())
