@@ -290,7 +290,7 @@ public class Globals : MonoBehaviour
         {
             // Any stored value other than 0 counts as unlocked. The keys run from Weapon0 to
             // Weapon3.
-            weaponsUnlocked[i] = (PlayerPrefs.GetInt(WEAPONS_PREF_NAME + i, 0) == 0) ? false : true;
+            weaponsUnlocked[i] = PlayerPrefs.GetInt(WEAPONS_PREF_NAME + i, 0) != 0;
         }
     }
 
@@ -621,7 +621,7 @@ public class Globals : MonoBehaviour
                     {
                         continue;
                     }
-                    list[j] = (GameObject)(GameObject.Instantiate(DungeonLevelInfo.enemiesPrefabs[i][t]) as GameObject);
+                    list[j] = GameObject.Instantiate(DungeonLevelInfo.enemiesPrefabs[i][t]);
                     list[j].SetActive(false);
                     // Pooled copies are parked at y = -10000, well away from the playable area,
                     // while they wait inactive.
@@ -1001,7 +1001,7 @@ public class Globals : MonoBehaviour
         NGUITools.SetActive(worldSelect, false);
         // The paused pref set just before by ShowStoreFromGame decides the argument passed to
         // ShowItemStore.
-        GameObject.Find("Store").GetComponent("Store").SendMessage("ShowItemStore", PlayerPrefs.GetInt("paused") == 1 ? true : false);
+        GameObject.Find("Store").GetComponent("Store").SendMessage("ShowItemStore", PlayerPrefs.GetInt("paused") == 1);
         ShowItemSlots(false);
         RemoveOverlayText();
 		CheckTapJoy();

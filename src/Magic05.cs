@@ -92,7 +92,7 @@ public class Magic05 : MonoBehaviour
             sparks.GetComponent<ParticleEmitter>().Emit();
             // DontRequireReceiver lets targets with no Hit method ignore the message without an
             // error.
-            other.SendMessage("Hit", (object) (magiclHit), SendMessageOptions.DontRequireReceiver);
+            other.SendMessage("Hit", magiclHit, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

@@ -74,7 +74,7 @@ public class Magic05_old : MonoBehaviour
             sparksPosition.y = sparksPosition.y + 1.5f;
             sparks.transform.position = sparksPosition;
             sparks.GetComponent<ParticleEmitter>().Emit();
-            other.SendMessage("Hit", (object) (magiclHit), SendMessageOptions.DontRequireReceiver);
+            other.SendMessage("Hit", magiclHit, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

@@ -51,7 +51,7 @@ public class MagicBlueTornado : Magic
         // the Hit message.
         if (other.gameObject.tag != "Player" && other.gameObject.tag != "PlayerShield" && other.gameObject.tag != "PlayerSword" && other.gameObject.tag != "LogicCollider")
         {
-            other.SendMessage("Hit", (object) (GetMagicHit()), SendMessageOptions.DontRequireReceiver);
+            other.SendMessage("Hit", GetMagicHit(), SendMessageOptions.DontRequireReceiver);
         }
     }
 

@@ -35,7 +35,7 @@ public class MagicExplosion : Magic
     {
         if (other.gameObject.tag == "Enemy")
         {
-            other.SendMessage("Hit", (object) (GetMagicHit()), SendMessageOptions.DontRequireReceiver);
+            other.SendMessage("Hit", GetMagicHit(), SendMessageOptions.DontRequireReceiver);
         }
     }
 

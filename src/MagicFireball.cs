@@ -61,7 +61,7 @@ public class MagicFireball : Magic
             // Setting HIT right away stops further hits from the same fireball and blocks Init
             // during the 0.5 second burst.
             state = FIREBALL_STATE.HIT;
-            other.SendMessage("Hit", (object) (GetMagicHit()), SendMessageOptions.DontRequireReceiver);
+            other.SendMessage("Hit", GetMagicHit(), SendMessageOptions.DontRequireReceiver);
             core.GetComponent<ParticleEmitter>().emit = false;
             smoke.GetComponent<ParticleEmitter>().emit = false;
             sparks.GetComponent<ParticleEmitter>().emit = true;

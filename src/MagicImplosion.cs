@@ -27,7 +27,7 @@ public class MagicImplosion : Magic
             sparksPosition.y = sparksPosition.y + 1.5f;
             sparks.transform.position = sparksPosition;
             sparks.GetComponent<ParticleEmitter>().Emit();
-            other.SendMessage("Hit", (object) (GetMagicHit()), SendMessageOptions.DontRequireReceiver);
+            other.SendMessage("Hit", GetMagicHit(), SendMessageOptions.DontRequireReceiver);
         }
     }
 

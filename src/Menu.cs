@@ -139,7 +139,7 @@ public class Menu: MonoBehaviour
 		// These builds drop the rate and starter buttons entirely; the rate button is then touched
 		// on the next line, so this branch relies on Destroy being deferred to the end of the
 		// frame.
-		if(Constants.OI_VERSION || (int)Constants.IAP_VERSION == (int)Constants.IAP_VERSIONS.AMAZON)
+		if(Constants.OI_VERSION || Constants.IAP_VERSION == Constants.IAP_VERSIONS.AMAZON)
 		{
 			Destroy(rateButton);
 			Destroy(starterButton);

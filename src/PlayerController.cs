@@ -426,7 +426,7 @@ public class PlayerController : MonoBehaviour
     	// Armour is subtracted from the damage and the result is clamped to the range -1000 to 0,
     	// so high armour can never heal. For example, armour 3 against damage 10 gives -7, while
     	// armour 12 gives 0, which the next check turns into -minimumReceivedDamage (-0.2).
-    	float newLifeStat = Mathf.Clamp(armor.CurrentValue - (float)damageInfo.damage, -1000, 0);
+    	float newLifeStat = Mathf.Clamp(armor.CurrentValue - damageInfo.damage, -1000, 0);
     	if (newLifeStat > -minimumReceivedDamage)
     		newLifeStat = -minimumReceivedDamage;
     	statController.AddStatValue(life, newLifeStat);

@@ -175,7 +175,7 @@ public class enemy01 : MonoBehaviour {
 		characterController = GetComponent(typeof(CharacterController)) as CharacterController;
 		target = GameObject.FindWithTag("Player").transform;
 
-		enemyLifeBar = Instantiate(Resources.Load("Prefabs/EnemyLifeBar", typeof(GameObject)) as GameObject, transform.position, transform.rotation) as GameObject;
+		enemyLifeBar = Instantiate(Resources.Load("Prefabs/EnemyLifeBar", typeof(GameObject)) as GameObject, transform.position, transform.rotation);
 
 		myAnimation [Globals.ANIM_WALK].wrapMode = WrapMode.Loop;
 
@@ -718,7 +718,7 @@ public class enemy01 : MonoBehaviour {
 		if (Globals.gameMode == GAME_MODE.DUNGEON)
 			enemySpawnPoint.EnemyKilled();
 		else
-			survival.SendMessage("EnemyKilled", isBoss ? true : false);
+			survival.SendMessage("EnemyKilled", isBoss);
 		
 		Physics.IgnoreCollision(GetComponent<Collider>(), thePlayer.GetComponent<Collider>());
 		
