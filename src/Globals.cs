@@ -404,18 +404,18 @@ public class Globals : MonoBehaviour
         // Static helpers call through m_instance, so Awake must run before any of them.
         m_instance = this;
         int characterIndex = PlayerPrefs.GetInt("character", 1);
-        GameObject tmp = null;
-        // The character stored in the pref is the one destroyed. Index 1 removes girl_warrior, and
-        // any other value removes warrior_opt.
+        GameObject otherCharacter = null;
+        // The character not chosen in the pref is destroyed. Index 1 (the warrior) removes
+        // girl_warrior, and any other value removes warrior_opt.
         if (characterIndex == 1)
         {
-            tmp = GameObject.Find("girl_warrior");
+            otherCharacter = GameObject.Find("girl_warrior");
         }
         else
         {
-            tmp = GameObject.Find("warrior_opt");
+            otherCharacter = GameObject.Find("warrior_opt");
         }
-        Destroy(tmp);
+        Destroy(otherCharacter);
     }
     public virtual void Start()
     {
@@ -605,7 +605,7 @@ public class Globals : MonoBehaviour
     {
         for (int i = 0; i < DungeonLevelInfo.enemiesPrefabs.Count; i++)
         {
-            List<GameObject[]> temp = new List<GameObject[]>();
+            List<GameObject[]> groupPool = new List<GameObject[]>();
             for (int t = 0; t < DungeonLevelInfo.enemiesPrefabs[i].Length; t++)
             {
                 // Each prefab gets maxTotalEnemies instances, so pool size grows with the number
@@ -627,9 +627,9 @@ public class Globals : MonoBehaviour
                     // while they wait inactive.
                     list[j].transform.position = new Vector3(list[j].transform.position.x, -10000, list[j].transform.position.z);
                 }
-                temp.Add(list);
+                groupPool.Add(list);
             }
-            enemiesPool.Add(temp);
+            enemiesPool.Add(groupPool);
         }
     }
 
@@ -670,10 +670,10 @@ public class Globals : MonoBehaviour
             chests = new GameObject[9];
             for (int i = 0; i < chests.Length; i++)
             {
-                GameObject tmp = GameObject.Instantiate(chestPrefab);
-                tmp.transform.parent = chestsParent.transform;
-                tmp.SetActive(false);
-                chests[i] = tmp;
+                GameObject chest = GameObject.Instantiate(chestPrefab);
+                chest.transform.parent = chestsParent.transform;
+                chest.SetActive(false);
+                chests[i] = chest;
             }
             bossChest = GameObject.Instantiate((GameObject)Resources.Load(PREFAB_BOSS_CHEST, typeof(GameObject)));
             bossChest.SetActive(false);

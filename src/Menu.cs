@@ -219,8 +219,8 @@ public class Menu: MonoBehaviour
 			{
 				// Button names are "0" followed by the 1-based index, e.g. index 0 gives
 				// "01level"; from index 9 on this yields "010level".
-				string str = ("0" + (i+1)) + "level";
-				GameObject btn = GameObject.Find(str);
+				string buttonName = ("0" + (i+1)) + "level";
+				GameObject btn = GameObject.Find(buttonName);
 				if(btn != null)
 				{
 					UIButtonState btnState = (UIButtonState)btn.GetComponentInChildren( typeof( UIButtonState ) );
@@ -374,16 +374,16 @@ public class Menu: MonoBehaviour
 	{
 		Debug.Log("Quit");
 		
-		GameObject sa = GameObject.Find("StartApp");
+		GameObject startApp = GameObject.Find("StartApp");
 		
 		// The quit ad is only sent when a StartApp object exists, the device is online and
 		// periodic ads are on; otherwise the app quits at once.
 		bool connectionAvailable = ( Application.internetReachability != NetworkReachability.NotReachable);
 
 		
-		if(sa!=null && connectionAvailable && Constants.PERIODIC_ADS)
+		if(startApp!=null && connectionAvailable && Constants.PERIODIC_ADS)
 		{
-			sa.SendMessage("StartAppQuit");
+			startApp.SendMessage("StartAppQuit");
 		}else{
 			Application.Quit();
 		}

@@ -232,9 +232,9 @@ public class PlayerController : MonoBehaviour
     	Profile.currentWeapon = PlayerPrefs.GetInt("Current Weapon", 0);
     	if (Profile.currentWeapon == 0)
     	{
-	    	ItemInfo wi = new ItemInfo();            
-	    	wi.itemIndex = 0;    
-	    	ChangeWeapon(wi);       
+	    	ItemInfo defaultWeapon = new ItemInfo();            
+	    	defaultWeapon.itemIndex = 0;    
+	    	ChangeWeapon(defaultWeapon);       
     	}
         survival = GameObject.Find("Survival");
     	ChangeState(STATE.IDLE);

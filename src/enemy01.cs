@@ -110,7 +110,7 @@ public class enemy01 : MonoBehaviour {
 	public bool useRag = false;
 	public bool debugDistance;
 
-	float tmpTimer;
+	float stateTimer;
 	float tauntTimer;
 
 	float nextTaunt;
@@ -238,10 +238,10 @@ public class enemy01 : MonoBehaviour {
 
 		// Life scales by 1.25 for bosses and 0.63 otherwise, and by 2.5 more with the tutorial
 		// item; e.g. health 40 as a boss with the item gives 40 * 1.25 * 2.5 = 125.
-		float minimumBossLife = (isBoss ? 1.25f : 0.63f) * tutorialMultiplier;
+		float lifeMultiplier = (isBoss ? 1.25f : 0.63f) * tutorialMultiplier;
 
 		maxLife = conf.health;
-		maxLife *= minimumBossLife;
+		maxLife *= lifeMultiplier;
 
 		life = maxLife;
 
@@ -514,11 +514,11 @@ public class enemy01 : MonoBehaviour {
 				// then attack again regardless of distance.
 				if(previousState == STATE.ATTACK)
 				{
-					tmpTimer += Time.deltaTime;
+					stateTimer += Time.deltaTime;
 					
-					if(tmpTimer >= behaviour.idleTime)
+					if(stateTimer >= behaviour.idleTime)
 					{
-						tmpTimer = 0;
+						stateTimer = 0;
 						
 						ChangeState(STATE.ATTACK);
 					}
@@ -987,11 +987,11 @@ public class enemy01 : MonoBehaviour {
 		direction = myTransform.TransformDirection(Vector3.forward * behaviour.fleeSpeed);
 		characterController.SimpleMove(direction);
 
-		tmpTimer += Time.deltaTime;
+		stateTimer += Time.deltaTime;
 		
-		if(tmpTimer >= behaviour.fleeTimer)
+		if(stateTimer >= behaviour.fleeTimer)
 		{
-			tmpTimer = 0;
+			stateTimer = 0;
 			
 			ChangeState(STATE.WALK);
 		}
