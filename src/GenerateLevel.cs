@@ -20,16 +20,8 @@ public class GenerateLevel : MonoBehaviour
 		// Range is exclusive at the top, so 0..13 / 5 picks room 0, 1 or 2. Room 2 comes up for 4
 		// of the 14 values.
 		GameObject firstRoom = GameObject.Instantiate(this.rooms[UnityEngine.Random.Range(0, 14) / 5]);
-		// Puts the first room at the world origin, one axis at a time.
-		Vector3 position = firstRoom.transform.position;
-		position.x = 0;
-		firstRoom.transform.position = position;
-		position = firstRoom.transform.position;
-		position.y = 0;
-		firstRoom.transform.position = position;
-		position = firstRoom.transform.position;
-		position.z = 0;
-		firstRoom.transform.position = position;
+		// Puts the first room at the world origin.
+		firstRoom.transform.position = Vector3.zero;
 		// The first room is tagged 100. Every later piece is tagged with the depth it still has
 		// left.
 		firstRoom.name = "100_" + firstRoom.name;

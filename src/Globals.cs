@@ -426,9 +426,8 @@ public class Globals : MonoBehaviour
         LoadPlayerPrefs();
 
         //检查相机显示大小
-        float aa = GetComponent<Camera>().aspect;
         // Narrow screens get the follow camera moved 5 units farther back and 5 units higher.
-        if (aa <= Constants.ASPECT_RATIO_3_4)
+        if (GetComponent<Camera>().aspect <= Constants.ASPECT_RATIO_3_4)
         {
             SmoothFollow.instance.distance += 5;
             SmoothFollow.instance.height += 5;
@@ -851,9 +850,6 @@ public class Globals : MonoBehaviour
     {
         if (!GameObject.Find("MenuFlag"))
         {
-            // level / 2.0 is truncated toward zero, so level 1 gives 0, level 3 gives 1 and level
-            // 4 gives 2.
-            int bonusIndexEnemy = (int)(0 + level / 2.0f);
             GameObject enemy = null;
             int i, j;
 
@@ -921,8 +917,7 @@ public class Globals : MonoBehaviour
 
     public static bool ActivateBoss(Vector3 pos, EnemySpawnPoint enemySpawnPoint)
     {
-        GameObject boss = null;
-        boss = m_instance.bossPool;
+        GameObject boss = m_instance.bossPool;
         // The boss is a single preloaded instance, so only one can be active at a time. Null means
         // the level has no boss.
         if (boss == null)

@@ -40,11 +40,7 @@ public class Magic05_old : MonoBehaviour
             var position = transform.position;
             // Each bolt lands within ±2 units on x and z and 2 units above the target.
             position.z = position.z + Random.Range(-2f, 2f);
-            transform.position = position;
-            position = transform.position;
             position.x = position.x + Random.Range(-2f, 2f);
-            transform.position = position;
-            position = transform.position;
             position.y = position.y + 2;
             transform.position = position;
             gameObject.GetComponent<ParticleEmitter>().Emit();

@@ -19,8 +19,6 @@ public class MagicExplosion : Magic
         {
             var scale = transform.localScale;
             scale.x = scale.x + 0.5f;
-            transform.localScale = scale;
-            scale = transform.localScale;
             scale.z = scale.z + 0.5f;
             transform.localScale = scale;
         }
@@ -57,8 +55,6 @@ public class MagicExplosion : Magic
             // unchanged.
             var scale = transform.localScale;
             scale.x = 1;
-            transform.localScale = scale;
-            scale = transform.localScale;
             scale.z = 1;
             transform.localScale = scale;
             gameObject.active = true;

@@ -101,15 +101,13 @@ public class Pickup : MonoBehaviour {
 				this.thePlayer.SendMessage("AddHealth", this.m_amount);
 				break;
 			case PickupType.Gold:
-				if (!Constants.OI_VERSION) {
-				} else {
+				if (Constants.OI_VERSION) {
 					multiplier = Constants.OI_VERSION_AQUIRED_GOLD_MULTIPLIER;
 				}
 				Globals.AddGold(this.m_amount * multiplier, true);
 				break;
 			case PickupType.Gem:
-				if (!Constants.OI_VERSION) {
-				} else {
+				if (Constants.OI_VERSION) {
 					multiplier = Constants.OI_VERSION_AQUIRED_GEM_MULTIPLIER;
 				}
 				Globals.AddGem(this.m_amount * multiplier, true);

@@ -420,9 +420,6 @@ public class PlayerController : MonoBehaviour
     	if (state == STATE.HIT || state == STATE.DYING || state == STATE.RESPAWN)
     		return;    	
     	GetComponent<AudioSource>().PlayOneShot(audioHit);
-    	STATE newState = STATE.WALK;
-    	if (state == STATE.DEFEND || state == STATE.ATTACK_DEFENDED)
-    		newState = STATE.DEFEND;
     	// Armour is subtracted from the damage and the result is clamped to the range -1000 to 0,
     	// so high armour can never heal. For example, armour 3 against damage 10 gives -7, while
     	// armour 12 gives 0, which the next check turns into -minimumReceivedDamage (-0.2).
@@ -569,16 +566,15 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     public virtual IEnumerator Defend()
     {		        
-    	bool enabled = true;
     	for (int i = 0; i < shieldCollider.Length; i++)
-    		if (shieldCollider[i].enabled != enabled)
+    		if (!shieldCollider[i].enabled)
     			shieldCollider[i].enabled = true;
     	
     	while (controller.btnDefence.isClicked)
     		yield return null;
     	    	
     	for (int i = 0; i < shieldCollider.Length; i++)
-    		if (shieldCollider[i].enabled == enabled)
+    		if (shieldCollider[i].enabled)
     			shieldCollider[i].enabled = false;
     	
     	ChangeState(STATE.IDLE);
