@@ -813,7 +813,7 @@ public class enemy01 : MonoBehaviour {
 			// degrees-to-radians constant.
 			int ang = Random.Range(0,3600)/10;
 			
-			Vector3 dir = new Vector3(Mathf.Sin(ang * 0.0174532924f), 0, Mathf.Cos(ang * 0.0174532924f));
+			Vector3 dir = new Vector3(Mathf.Sin(ang * Mathf.Deg2Rad), 0, Mathf.Cos(ang * Mathf.Deg2Rad));
 			
 			// Impulse magnitudes are scaled by 0.03; e.g. the upward part is 175 * 0.03 = 5.25,
 			// and bosses throw chests roughly 2.4 times farther.
