@@ -46,8 +46,8 @@ public class Magic05 : MonoBehaviour
         var startPosition = transform.position;
         startPosition.y = startPosition.y + 0;
         transform.position = startPosition;
-        // The opening burst uses size 2 particles; line 49 shrinks them to 0.2 for the per-enemy
-        // strikes, so this order matters.
+        // The opening burst uses size 2 particles; after the wait they shrink to 0.2 for the
+        // per-enemy strikes, so this order matters.
         gameObject.GetComponent<ParticleEmitter>().minSize = 2;
         gameObject.GetComponent<ParticleEmitter>().maxSize = 2;
         gameObject.GetComponent<ParticleEmitter>().Emit();
