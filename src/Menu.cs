@@ -22,15 +22,15 @@ public class Menu: MonoBehaviour
 	public GameObject shareButton;
 	public GameObject starterButton;
 
-	public new static int MENU_MAIN_LEFT = 6;
-	public new static int MENU_MAIN_TOP;
-	public new static int MENU_TOP = 70;
-	public new static int MENU_BACK_TOP = 250;
-	public new static int MENU_SPACE = 40;
-	public new static int MENU_BTN_SIZE = 151;
-	public new static int MENU_BTN_SIZE_SMALL = 100;
-	public new static int menuPos = MENU_TOP;
-	public new static int menuPosLeft = MENU_TOP;
+	public static int MENU_MAIN_LEFT = 6;
+	public static int MENU_MAIN_TOP;
+	public static int MENU_TOP = 70;
+	public static int MENU_BACK_TOP = 250;
+	public static int MENU_SPACE = 40;
+	public static int MENU_BTN_SIZE = 151;
+	public static int MENU_BTN_SIZE_SMALL = 100;
+	public static int menuPos = MENU_TOP;
+	public static int menuPosLeft = MENU_TOP;
 
 
 	
@@ -259,7 +259,7 @@ public class Menu: MonoBehaviour
 	/// <summary>
 	/// Sets post_facebook to 1 two seconds after the menu opens; OnApplicationQuit clears it again.
 	/// </summary>
-	public new IEnumerator FacebookPost()
+	public IEnumerator FacebookPost()
 	{
 		yield return new WaitForSeconds(2.0f);
 
@@ -274,7 +274,7 @@ public class Menu: MonoBehaviour
 		PlayerPrefs.SetInt("post_facebook", 0);
 	}
 
-	public new IEnumerator StartMusic()
+	public IEnumerator StartMusic()
 	{
 		// When LoadMenu is 0 the coroutine polls each frame until soundStartTime; the flag is
 		// cleared so only one menu load skips the wait.
@@ -287,7 +287,7 @@ public class Menu: MonoBehaviour
 	}
 	
 	
-	public new void LoadLevel(GameObject obj)
+	public void LoadLevel(GameObject obj)
 	{
 		
 		UIButtonState btnState = (UIButtonState)obj.GetComponent( typeof( UIButtonState ) );
@@ -303,7 +303,7 @@ public class Menu: MonoBehaviour
 	/// The targets go to PlayerPrefs for scene 2 to read, since this object does not survive the
 	/// scene change.
 	/// </summary>
-	public new void LoadLevel(int mainScene, int nextLevel)
+	public void LoadLevel(int mainScene, int nextLevel)
 	{
 		loading = true;
 		PlayerPrefs.SetInt("MainScene", mainScene);
@@ -312,18 +312,18 @@ public class Menu: MonoBehaviour
 		Application.LoadLevel(2);
 	}
 	
-	public new void OnGUI()
+	public void OnGUI()
 	{
 		GUI.skin = mySkin;
 	}
 	
-	public new void SelectMale()
+	public void SelectMale()
 	{
 		PlayerPrefs.SetInt("character", 1);
 		ChangeState(MENU_STATE.LEVEL_SELECT);
 	}
 	
-	public new void SelectFemale()
+	public void SelectFemale()
 	{
 		if(femaleUnlocked == 1)
 		{
@@ -332,7 +332,7 @@ public class Menu: MonoBehaviour
 		}
 	}
 	
-	public new void SetMusic()
+	public void SetMusic()
 	{
 		Globals.SetMusic(!Globals.musicOn);
 		musicBtnTxt.text = Globals.musicBtnTxt;
@@ -341,7 +341,7 @@ public class Menu: MonoBehaviour
 			sfxBtnTxt.text = Globals.sfxBtnTxt;
 	}
 	
-	public new void SetSFX()
+	public void SetSFX()
 	{
 		Globals.SetSfx(!Globals.sfxOn);
 		sfxBtnTxt.text = Globals.sfxBtnTxt;
@@ -349,7 +349,7 @@ public class Menu: MonoBehaviour
 			musicBtnTxt.text = Globals.musicBtnTxt;
 	}
 	
-	public new void SetNotifications()
+	public void SetNotifications()
 	{
 		// Missing key counts as on (default 1); any stored value other than 1 toggles to 1.
 		var notificationsOn = PlayerPrefs.GetInt("NOTIFICATIONS_ON", 1) == 1 ? 0 : 1;
@@ -357,20 +357,20 @@ public class Menu: MonoBehaviour
 		notificationTxt.text = Localization.Get("STR_NOTIFICATIONS") + " " + Localization.Get(notificationsOn != 1 ? "STR_OFF":"STR_ON");
 	}
 	
-	public new void SetControl()
+	public void SetControl()
 	{
 		var controlType = PlayerPrefs.GetInt("CenterOnPress", 1) == 1 ? 0 : 1;
 		PlayerPrefs.SetInt("CenterOnPress", controlType);
 		controlTxt.text = Localization.Get("STR_CONTROL") + " " + Localization.Get(controlType!=1 ? "STR_ON":"STR_OFF");
 	}
 	
-	public new void BackToMain()
+	public void BackToMain()
 	{
 		PlayerPrefs.Save();
 		ChangeState(MENU_STATE.MAIN);
 	}
 	
-	public new void Quit()
+	public void Quit()
 	{
 		Debug.Log("Quit");
 		
@@ -389,12 +389,12 @@ public class Menu: MonoBehaviour
 		}
 	}
 	
-	public new void RateApp()
+	public void RateApp()
 	{
 		Application.OpenURL("https://play.google.com/store/apps/details?id=com.calvonia.deadlyd");
 	}
 	
-	public new IEnumerator Continue()
+	public IEnumerator Continue()
 	{
 		Globals.ShowLoading(loadingUI, true);
 		Globals.gameMode = GAME_MODE.DUNGEON;
@@ -405,7 +405,7 @@ public class Menu: MonoBehaviour
 		Application.LoadLevel("dungeon 1");
 	}
 	
-	public new IEnumerator Survival()
+	public IEnumerator Survival()
 	{
 		if(!Constants.CHEATS_ON && PlayerPrefs.GetInt("totalStars") < survivalReqStars)
 			yield break;
@@ -419,7 +419,7 @@ public class Menu: MonoBehaviour
 	}
 
 	
-	public new IEnumerator Tournament()
+	public IEnumerator Tournament()
 	{
 		// Tournament and cash tournament share tournamentReqStars, default 6.
 		if(PlayerPrefs.GetInt("totalStars") < tournamentReqStars && !Constants.CHEATS_ON)
@@ -435,7 +435,7 @@ public class Menu: MonoBehaviour
 		Application.LoadLevel("dungeon 1");
 	}
 	
-	public new IEnumerator CashTournament()
+	public IEnumerator CashTournament()
 	{
 		if(PlayerPrefs.GetInt("totalStars") < tournamentReqStars && !Constants.CHEATS_ON)
 			yield break;
@@ -452,7 +452,7 @@ public class Menu: MonoBehaviour
 	/// <summary>
 	/// Offline the mode is left unchanged and only a popup is shown.
 	/// </summary>
-	public new IEnumerator Multiplayer()
+	public IEnumerator Multiplayer()
 	{
 		// only for online mode
 		bool connectionAvailable = (Application.internetReachability != NetworkReachability.NotReachable);
@@ -473,11 +473,11 @@ public class Menu: MonoBehaviour
 		}
 	}
 	
-	public new void SessionMButton()
+	public void SessionMButton()
 	{
 	}
 	
-	public new void UpdateButtons()
+	public void UpdateButtons()
 	{		
 		if(Constants.OI_VERSION)
 		{
@@ -507,28 +507,28 @@ public class Menu: MonoBehaviour
 		
 	}
 	
-	public new void ChooseLevel()
+	public void ChooseLevel()
 	{
 		ChangeState(MENU_STATE.CHAR_SELECT);
 	}
 	
-	public new void Settings()
+	public void Settings()
 	{
 		ChangeState(MENU_STATE.SETTINGS);
 	}
 	
-	public new void CheckChallenge()
+	public void CheckChallenge()
 	{
 		if(!ChallengeManager.instance.CheckProgress())
 			ChallengeManager.instance.ShowCurrent();
 	}
 
-	public new void Help()
+	public void Help()
 	{
 		ChangeState(MENU_STATE.HELP);
 	}
 	
-	public new void Facebook()
+	public void Facebook()
 	{
 		
 		if(Constants.CHEATS_ON)
@@ -542,7 +542,7 @@ public class Menu: MonoBehaviour
 		}
 	}
 	
-	public new void About()
+	public void About()
 	{
 
 		float ACTION_DURATION = 1.0f; // how long the action took in seconds
@@ -551,12 +551,12 @@ public class Menu: MonoBehaviour
 		ChangeState(MENU_STATE.ABOUT);
 	}
 	
-	public new void Share()
+	public void Share()
 	{
 		GameObject.Find("Share").SendMessage("ShowShare");
 	}
 	
-	public new void ChangeState(MENU_STATE newState)
+	public void ChangeState(MENU_STATE newState)
 	{
 		state = newState;
 		switch(newState)
@@ -616,7 +616,7 @@ public class Menu: MonoBehaviour
 	}
 	
 	
-	public new void Main()
+	public void Main()
 	{
 	}
 }

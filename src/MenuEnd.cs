@@ -18,7 +18,7 @@ public class MenuEnd: MonoBehaviour
 	}
 	
 	
-	public new void Main()
+	public void Main()
 	{
 	}
 }

@@ -23,7 +23,7 @@ public class ReviveScreen: MonoBehaviour
 		costLabel.text = playerCtrl.respawnCost.cost.ToString();
 	}
 	
-	public new void ReviveButton()
+	public void ReviveButton()
 	{
 		// The menu only hides and resumes the game when Revive returns true; on failure it stays
 		// open.
@@ -33,20 +33,20 @@ public class ReviveScreen: MonoBehaviour
 			globalsTarget.SendMessage("ResumeGame");
 		}
 	}
-	public new void DieButton()
+	public void DieButton()
 	{
 		Globals.LostGame();
 		gameObject.SetActive(false);
 	}
 	
 	
-	public new void BuyButton()
+	public void BuyButton()
 	{
 		// Always buys the first regular gem product.
 		IAP.instance.BuyProduct(iap.productsGemRegular[0]);
 	}
 	
 	
-	public new void Main () {
+	public void Main () {
 	}
 }

@@ -22,7 +22,7 @@ public class TextOverlay: MonoBehaviour {
         mainLabel.color = colorDisabled;
     }
 
-	public new System.Collections.IEnumerator ShowText(string text, float duration)
+	public System.Collections.IEnumerator ShowText(string text, float duration)
 	{
 		mainLabel.text = text;
 		
@@ -38,7 +38,7 @@ public class TextOverlay: MonoBehaviour {
 			mainTweener.Play(true);
 	}
 	
-	public new void StopText()
+	public void StopText()
 	{
         mainLabel.color = colorDisabled;
 		
@@ -46,6 +46,6 @@ public class TextOverlay: MonoBehaviour {
 	}
 	
 	
-	public new void Main () {
+	public void Main () {
 	}
 }
