@@ -351,13 +351,13 @@ public class Globals : MonoBehaviour
         // Amounts are padded to five digits, so 42 shows as 00042. Values above 99999 show in
         // full.
         balanceTxt.GetComponent<GUIText>().text = "Your Balance: " + Profile.gold.ToString("00000") + " chests";
-        balanceLabel.text = "" + Profile.gold.ToString("00000");
-        tournamentGoldLabel.text = "" + Profile.gold.ToString("00000");
-        killsLabel.text = "" + Profile.gem.ToString("00000");
-        tournamentGemsLabel.text = "" + Profile.gem.ToString("00000");
+        balanceLabel.text = Profile.gold.ToString("00000");
+        tournamentGoldLabel.text = Profile.gold.ToString("00000");
+        killsLabel.text = Profile.gem.ToString("00000");
+        tournamentGemsLabel.text = Profile.gem.ToString("00000");
         // Shows earned stars over the maximum possible, both padded to three digits, for example
         // 007/108.
-        starsLabel.text = "" + PlayerPrefs.GetInt("totalStars").ToString("000/") + (Constants.MAX_LEVELS*Constants.MAX_STARS*Constants.MAX_WORLDS).ToString("000");
+        starsLabel.text = PlayerPrefs.GetInt("totalStars").ToString("000/") + (Constants.MAX_LEVELS*Constants.MAX_STARS*Constants.MAX_WORLDS).ToString("000");
     }
 
     public static void AddGold(int x, bool source)
